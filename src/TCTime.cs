@@ -136,8 +136,6 @@ namespace TallyConsoleApplication
 		{
 			get
 			{
-				// Round trip may not return the same frame: frame 1 at 30 fps stores 33 ms, and 33
-				// / 33.33 truncates to frame 0.
 				return MillisecondsToFrames(_clock.Millisecond);
 			}
 		}
@@ -220,9 +218,10 @@ namespace TallyConsoleApplication
 		/// <returns></returns>
 		public int MillisecondsToFrames(int milliseconds)
 		{
-			// Zero fps makes this infinite and every millisecond value maps to frame 0.
-			var mSecPerFrame = 1000.0 / _fps;
-			var frame = (int)(milliseconds / mSecPerFrame);
+			// Rounds up past the part of a millisecond that FramesToMilliseconds truncated, so a
+			// frame reads back as itself (33 ms at 30 fps is frame 1). Zero fps maps every
+			// millisecond value to frame 0.
+			var frame = (milliseconds * _fps + _fps - 1) / 1000;
 			return frame;
 		}
 	}

@@ -4,7 +4,7 @@ namespace TallyConsoleApplication
     /// Base for all evaluator objects: every field defaults to null, and subclasses override only
     /// what they provide.
     /// </summary>
-    public class DEobject
+    public partial class DEobject
     {
         public virtual DEobject this[int idx]
         {

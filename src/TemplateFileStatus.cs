@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using TallyConsoleApplication;
 using TallyConsoleApplication.SSH_handler;
-using TallyConsoleApplication.Utils;
+using static TallyConsoleApplication.Utils;
 
 namespace TallyConsoleApplication
 {

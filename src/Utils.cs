@@ -7,6 +7,15 @@ namespace TallyConsoleApplication
     /// </summary>
     public static class Utils
     {
+        public enum ErrorLogMode
+        {
+            NONE
+        }
+
+        public class StopWatchLockClass
+        {
+        }
+
         #region Debugging
         /// <summary>
         /// Breaks into an attached debugger; does nothing when none is attached.

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
-using TallyConsoleApplication.Utils;
+using static TallyConsoleApplication.Utils;
 
 namespace TallyConsoleApplication
 {

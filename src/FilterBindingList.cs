@@ -1,0 +1,7 @@
+// SHELL: to be filled
+namespace TallyConsoleApplication
+{
+    public class FilterBindingList<T> : System.ComponentModel.BindingList<T>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// SHELL: to be filled
+namespace TallyConsoleApplication.GenericIPMethods
+{
+    public class GenericIPMarker
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// SHELL: to be filled
+namespace TallyConsoleApplication.Programmer_Tools
+{
+    public class ProgrammerToolsMarker
+    {
+    }
+}

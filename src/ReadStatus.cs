@@ -1,0 +1,8 @@
+// SHELL: to be filled
+namespace TallyConsoleApplication
+{
+    public enum ReadStatus
+    {
+        NONE
+    }
+}

@@ -1,0 +1,10 @@
+// SHELL: to be filled
+namespace TallyConsoleApplication
+{
+    public class ResourceDeviceTemplate
+    {
+        public class ResourceDeviceInfo : DeviceTemplateInfo
+        {
+        }
+    }
+}

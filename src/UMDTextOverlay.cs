@@ -1,0 +1,8 @@
+// SHELL: to be filled
+namespace TallyConsoleApplication
+{
+    public class UMDTextOverlay : ObjectOverlay
+    {
+        public override void Paint(System.Drawing.Graphics g) { }
+    }
+}

@@ -1,0 +1,7 @@
+// SHELL: to be filled
+namespace TallyConsoleApplication.XMLMethods
+{
+    public class XMLMarker
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// SHELL: to be filled
+namespace CSharpCustomTabControl
+{
+    public class CustomTabControl : System.Windows.Forms.TabControl
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// SHELL: to be filled
+namespace Glass
+{
+    public class GlassButton : System.Windows.Forms.Button
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// SHELL: to be filled
+namespace TSIBackupManagerLib
+{
+    public class TSIBackupManagerLibMarker
+    {
+    }
+}

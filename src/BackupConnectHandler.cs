@@ -1,5 +1,4 @@
-// SHELL: to be filled
 namespace TallyConsoleApplication
 {
-    public delegate void BackupConnectHandler(object sender, System.EventArgs e);
+    public delegate void BackupConnectHandler(object sender, BackupConnectEventArgs e);
 }

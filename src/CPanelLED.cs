@@ -89,7 +89,7 @@ namespace TallyConsoleApplication
         int index = Convert.ToInt32(this.Address);
         
         RCPButton button = null;
-        if (index < panel.GetButtonOverlays().Length) {
+        if (index >= 0 && index < panel.GetButtonOverlays().Length) {
           RCPButtonOverlay overlay = panel.GetButtonOverlays()[index];
           if (overlay.RCPButton == null) {
             button = null;

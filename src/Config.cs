@@ -14,7 +14,7 @@ using System.Net;
 
 namespace TallyConsoleApplication
 {
-    class Config
+    partial class Config
     {
         private bool testVariable;
         // delegate for local methods                   
@@ -645,10 +645,10 @@ namespace TallyConsoleApplication
                     key = Registry.CurrentUser.OpenSubKey(SUBKEY, false);
                 }
                 // install folder
-                String currentLocation = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + "\\";
+                String currentLocation = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + Path.DirectorySeparatorChar;
                 // A per-user folder under My Documents. It is created before use because later
                 // defaults and the TSI list point into it.
-                String appData = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Tally System Console 3\\";
+                String appData = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Tally System Console 3") + Path.DirectorySeparatorChar;
                 if (!System.IO.Directory.Exists(appData))
                 {
                     System.IO.Directory.CreateDirectory(appData);
@@ -687,8 +687,8 @@ namespace TallyConsoleApplication
                     });
                 Load<String>(key, DEFINITION_FOLDER, ref DefinitionsFolder, InstallFolder, Convert.ToString);
                 Load<String>(key, LIBRARY_FOLDER, ref LibraryFolder, InstallFolder, Convert.ToString);
-                Load<String>(key, WIZARD_FOLDER, ref WizardsFolder, InstallFolder + "Wizards\\", Convert.ToString);
-                Load<String>(key, BACKUP_FOLDER, ref BackupFilesFolder, appData + Constants.TC2Backups + "\\", Convert.ToString);                
+                Load<String>(key, WIZARD_FOLDER, ref WizardsFolder, InstallFolder + "Wizards" + Path.DirectorySeparatorChar, Convert.ToString);
+                Load<String>(key, BACKUP_FOLDER, ref BackupFilesFolder, appData + Constants.TC2Backups + Path.DirectorySeparatorChar, Convert.ToString);                
 
                 // This step runs only when the old backup folder exists and the new one does not,
                 // so it runs once.
@@ -1547,7 +1547,7 @@ namespace TallyConsoleApplication
             // running instance. LocalTempFolder is set to the chosen slot.
             for (int fid = TC2ProcessCount; fid < 100 && !fidFound; fid++)
             {
-                String fidFolder = Path.GetFullPath(BaseLocalTempFolder).TrimEnd(new char[] { '\\' }) + "\\"+ REMOTE_TEMP_SUBFOLDER+"\\Temp" + fid.ToString() + "\\";
+                String fidFolder = Path.Combine(Path.GetFullPath(BaseLocalTempFolder), REMOTE_TEMP_SUBFOLDER, "Temp" + fid.ToString()) + Path.DirectorySeparatorChar;
                 String PidFile = Utils.ConcatenatePathAndFile(fidFolder , PocessIDFile);
                 // A folder that did not exist is free by definition. Creating it and writing our
                 // PID claims it for this process.

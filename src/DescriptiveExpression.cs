@@ -1234,9 +1234,7 @@ namespace TallyConsoleApplication
 			{
 				ParameterStructure p = new ParameterStructure();
 				p.ParameterName = parameterName;
-				// A new entry takes Count as its priority, so it may tie with an existing one,
-				// unlike the other overload.
-				p.PriorityLevel = _parameterList.Count;
+				p.PriorityLevel = _parameterList.Count+1;
 				p.SetAssignedInputParameter(inputParam);
 				_parameterList.Add(p);
 				_hashMap[GetParameterID(parameterName)] = inputParam;
@@ -1251,7 +1249,6 @@ namespace TallyConsoleApplication
 				ParameterStructure p = _parameterList[i];
 				if (GetParameterID(p.ParameterName) == GetParameterID(parameterName))
 				{
-					p.PriorityLevel = priorityLevel;
 					p.SetAssignedInputParameter(inputParam);
 
 					//the hash map is a global list of objects that exist within the ParameterStructure objects,
@@ -1416,13 +1413,13 @@ namespace TallyConsoleApplication
 						else
 						{
 							//check the hash table first
-							if (!_hashMap.ContainsKey(parameterID))
+							if (_hashMap[parameterID] == null)
 							{
 								InputParameter inputParam = new InputParameter();
 								inputParam.objectReference = targetObject.reference;
 								inputParam.objectDestination = targetObject.target;
 								inputParam.objectType = objectType;
-								_hashMap.Add(parameterID, inputParam);
+								_hashMap[parameterID] = inputParam;
 
 								//assigning by hash
 								_parameterList[oldestIndex].SetAssignedInputParameter(inputParam);

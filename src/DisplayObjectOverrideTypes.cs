@@ -1,8 +1,12 @@
-// SHELL: to be filled
 namespace TallyConsoleApplication
 {
+    /// <summary>
+    /// How a display object's content is overridden: by replacing its text or its style. The
+    /// registry stores the integer value.
+    /// </summary>
     public enum DisplayObjectOverrideTypes
     {
-        NONE
+        TEXT_OVERRIDE,
+        STYLE_OVERRIDE
     }
 }

@@ -1,5 +1,4 @@
-// SHELL: to be filled
 namespace TallyConsoleApplication
 {
-    public delegate void FailedBackupHandler(object sender, System.EventArgs e);
+    public delegate void FailedBackupHandler(object sender, FailedBackupEventArgs e);
 }

@@ -20,13 +20,14 @@ namespace TallyConsoleApplication
 		}
 
 		/// <summary>
-		/// _isTCP is not copied here, so a copy keeps its own value.
+		/// Copies the IP address, the TXI type and the TCP flag.
 		/// </summary>
 		public override void CopyTo(TableEntry e)
 		{
 			base.CopyTo (e);
 			((Parallel4212Device)e)._ipAddress = _ipAddress;
 			((Parallel4212Device)e)._txiType = _txiType;
+			((Parallel4212Device)e)._isTCP = _isTCP;
 		}
 
 		public override string ParallelIPAddress

@@ -1,8 +1,11 @@
-// SHELL: to be filled
 namespace TallyConsoleApplication
 {
+    /// <summary>
+    /// What a table row is keyed by: its name, or the unique ID it keeps across renames.
+    /// </summary>
     public enum PrimaryKeyType
     {
-        NONE
+        NAME,
+        UNIQUE_ID
     }
 }

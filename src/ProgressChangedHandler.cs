@@ -1,5 +1,4 @@
-// SHELL: to be filled
 namespace TallyConsoleApplication
 {
-    public delegate void ProgressChangedHandler(object sender, System.EventArgs e);
+    public delegate void ProgressChangedHandler(object sender, TallyConsoleApplication.ProgressChangedEventArgs e);
 }

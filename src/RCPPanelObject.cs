@@ -575,7 +575,7 @@ namespace TallyConsoleApplication
                         }
                         if (isMissingFromTables)
                         {
-                            MessageBox.Show("Could not assign one or more drag-and-drop objects because no button has not been defined at that position", "Object Assignment Error",
+                            MessageBox.Show("Could not assign one or more drag-and-drop objects because no default LED expression has been defined for their type", "Object Assignment Error",
                                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }
                     }
@@ -970,7 +970,7 @@ namespace TallyConsoleApplication
                         newLEDOutput = unassignedButton.RCPButton.LEDOutputEntry;
                         if (newLEDOutput == null)
                         {
-                            newLEDOutput = FindAndAssignLocalStyleToLEDOutput(destPanel.RCPPanel, unassignedButton.RCPButton, currentCloneStruct.styleName);
+                            newLEDOutput = destPanel.FindAndAssignLocalStyleToLEDOutput(destPanel.RCPPanel, unassignedButton.RCPButton, currentCloneStruct.styleName);
                         }
                         // Style and parameters come from the clone's snapshot, not the source
                         // button, since the source LED output was already reset to "OFF".
@@ -979,11 +979,10 @@ namespace TallyConsoleApplication
                     }
                     else
                     {
-                        // The new button is created with this panel as owner even when destPanel
-                        // is another panel.
-                        RCPButton newButton = new RCPButton(this, unassignedButton, null);
+                        // The new button belongs to the destination panel, which also names its LED.
+                        RCPButton newButton = new RCPButton(destPanel, unassignedButton, null);
                         newButton.RCPButtonStyleName = currentCloneStruct.cloneOfRCPButton.RCPButtonStyleName;
-                        newLEDOutput = FindAndAssignLocalStyleToLEDOutput(destPanel.RCPPanel, newButton, currentCloneStruct.styleName);
+                        newLEDOutput = destPanel.FindAndAssignLocalStyleToLEDOutput(destPanel.RCPPanel, newButton, currentCloneStruct.styleName);
                         unassignedButton.AssignButton();
                         destPanel.panelButtons.Add(newButton);
                         newButton.InsertIntoGroup(currentCloneStruct.cloneOfRCPButton.Group, currentCloneStruct.cloneOfRCPButton.PhysicalOrderIndex);

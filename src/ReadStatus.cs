@@ -1,8 +1,12 @@
-// SHELL: to be filled
 namespace TallyConsoleApplication
 {
+    /// <summary>
+    /// How reading a session file ended.
+    /// </summary>
     public enum ReadStatus
     {
-        NONE
+        SUCCESS,
+        FAILED,
+        CANCELLED
     }
 }

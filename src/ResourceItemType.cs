@@ -1,8 +1,14 @@
-// SHELL: to be filled
 namespace TallyConsoleApplication
 {
+    /// <summary>
+    /// Whether a router/switcher item is an input or an output. ResourceItemIn and
+    /// ResourceItemOut are the tree node names for the same two kinds.
+    /// </summary>
     public enum ResourceItemType
     {
-        NONE
+        INPUT,
+        OUTPUT,
+        ResourceItemIn = INPUT,
+        ResourceItemOut = OUTPUT
     }
 }

@@ -1074,9 +1074,8 @@ namespace TallyConsoleApplication
                 Directory.CreateDirectory(Config.BackupFilesFolder);
             }
             string backupFolder = Utils.GetDirectoryWithTrailingBackslash(Config.BackupFilesFolder);
-            // "hh" is a 12-hour clock, so a morning and an evening backup with the same time on
-            // one day share a name, and File.Copy throws because it never overwrites.
-            string timestamp = (DateTime.Now).ToString("yyyyMMdd_hhmmss");
+            // "HH" is a 24-hour clock, so a morning and an evening backup never share a name.
+            string timestamp = (DateTime.Now).ToString("yyyyMMdd_HHmmss");
 
             if (Directory.Exists(Config.BackupFilesFolder))
             {

@@ -188,6 +188,7 @@ namespace TallyConsoleApplication
                                             /* we don't need to keep track here of the layout object type -
                                              * there is only one for this list.
                                              */
+                                            rcpObject = null; rcpDevice = null;
                                             if (reader.Name == "associated_rcp_device")
                                             {
                                                 if (!reader.IsEmptyElement)
@@ -220,7 +221,7 @@ namespace TallyConsoleApplication
                                                     if (tObj == LayoutObjectType.REMOTE_CONTROL_PANEL)
                                                     {
                                                         // With no matching device, no panel is created,
-                                                        // rcpObject stays as it was, and the later fields
+                                                        // rcpObject stays null, and the later fields
                                                         // are only logged as unset.
                                                         if (rcpDevice != null)
                                                         {
@@ -1116,8 +1117,9 @@ namespace TallyConsoleApplication
                                         // The value is applied only when the device already has a
                                         // port. Otherwise it is still consumed so the reader stays
                                         // aligned.
+                                        string groupName = reader.ReadString();
                                         if (umdDevice.Port != null)
-                                            umdDevice.Port.VIPGroupName = reader.ReadString();
+                                            umdDevice.Port.VIPGroupName = groupName;
                                         reader.ReadEndElement();
                                         break;
                                     case "control_style":

@@ -351,12 +351,12 @@ namespace TallyConsoleApplication
             TSISocket.Name = "TSINet Socket";
 
             TSCSocket.OnConnect -= new NetworkConnectEventHandler(TSCSocket_OnConnect);
-            TSCSocket.OnConnectFailed += new ConnectEventHandler(TSCSocket_OnConnectFailed);
+            TSCSocket.OnConnectFailed -= new ConnectEventHandler(TSCSocket_OnConnectFailed);
             TSCSocket.OnDisconnect -= new NetworkConnectEventHandler(TSCSocket_OnDisconnect);
             TSCSocket.OnReceive -= new ReceiveDataEventHandler(TSCSocket_OnReceive);
 
             TSCSocket.OnConnect += new NetworkConnectEventHandler(TSCSocket_OnConnect);
-            TSCSocket.OnConnectFailed -= new ConnectEventHandler(TSCSocket_OnConnectFailed);
+            TSCSocket.OnConnectFailed += new ConnectEventHandler(TSCSocket_OnConnectFailed);
             TSCSocket.OnDisconnect += new NetworkConnectEventHandler(TSCSocket_OnDisconnect);
             TSCSocket.OnReceive += new ReceiveDataEventHandler(TSCSocket_OnReceive);
 
@@ -565,7 +565,7 @@ namespace TallyConsoleApplication
 
                 Trace.TraceEvent("WaitForDisconnect()::Waiting for TSI to disconnect or time-out in 5 seconds...");
 
-                ThreadPool.QueueUserWorkItem(this.WaitEXTPandTSCNetDisconnect, task);
+                ThreadPool.QueueUserWorkItem(WaitEXTPandTSCNetDisconnect, task);
 
                 if (!WaitHandle.WaitAll(task.waitHandles, 5000 /* 5 seconds */))
                 {
@@ -788,7 +788,7 @@ namespace TallyConsoleApplication
             else if (str.StartsWith("TR") && str.Length == 15)
             {
                 // The TR time frame is exactly 15 characters: "TR", a hex decode-control digit at
-                // index 2, a reserved character at 3, then hh at 4–5, mm at 6–7, ss at 8–9, frames
+                // index 2, a reference-status digit at 3 (1 = reference good), then hh at 4–5, mm at 6–7, ss at 8–9, frames
                 // at 10–11 and a rate code at 12–13. The final character is not read.
                 var syncRef = str.Substring(2, 1);
                 int decodeCtrl = int.Parse(syncRef, System.Globalization.NumberStyles.HexNumber);
@@ -800,7 +800,7 @@ namespace TallyConsoleApplication
                 _timeCodeCompensateDecodeDelay = ((decodeCtrl & 0x04) == 0x04);
                 var rateRsv = str.Substring(3, 1);
 
-                int refGood = int.Parse(syncRef, System.Globalization.NumberStyles.HexNumber);
+                int refGood = int.Parse(rateRsv, System.Globalization.NumberStyles.HexNumber);
                 _timeCodeReferenceGood = (refGood == 1);
 
                 int hour = Int32.Parse(str.Substring(4, 2));
@@ -1138,7 +1138,7 @@ namespace TallyConsoleApplication
                                                         umdMsg._serialNumber.EndsWith("C", StringComparison.OrdinalIgnoreCase) ||
                                                         umdMsg._serialNumber.EndsWith("D", StringComparison.OrdinalIgnoreCase))
                                                     {
-                                                        d.SetSectionText(umdMsg._serialNumber[umdMsg._serialNumber.Length - 1] - 'A' + 1, umdMsg._controlText);
+                                                        d.SetSectionText(umdMsg._serialNumber[umdMsg._serialNumber.Length - 1].ToString().ToUpper()[0] - 'A' + 1, umdMsg._controlText);
                                                         break;
                                                     }
                                             }

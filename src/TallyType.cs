@@ -1,7 +1,17 @@
-// SHELL: to be filled
 namespace TallyConsoleApplication
 {
-    public class TallyType : TableEntry
+    /// <summary>
+    /// A kind of tally (program, preset, ...) that tally areas list destinations for.
+    /// </summary>
+    public class TallyType : TableEntry, ITableEntry
     {
+        public TallyType()
+        {
+        }
+
+        public TallyType(string name)
+        {
+            Name = name;
+        }
     }
 }

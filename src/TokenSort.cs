@@ -118,6 +118,21 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
+        /// Compares two digit groups by numeric value without converting them, so groups of any
+        /// length (and digits of any script) never throw: leading zeros are skipped, then the
+        /// longer number is larger, then the digits decide.
+        /// </summary>
+        static int CompareDigitGroups(string lhs, string rhs)
+        {
+            string l = lhs.TrimStart('0');
+            string r = rhs.TrimStart('0');
+            if (l.Length != r.Length)
+                return l.Length < r.Length ? -1 : 1;
+            int c = string.CompareOrdinal(l, r);
+            return c < 0 ? -1 : (c > 0 ? 1 : 0);
+        }
+
+        /// <summary>
         /// Main sort entry point.
         /// 
         /// Config.TableSortMethod controls how the actual string matching is done.
@@ -174,20 +189,11 @@ namespace TallyConsoleApplication
                     }
 
                     result = 0;
-                    // Convert.ToInt32 throws OverflowException for a digit group beyond int range,
-                    // e.g. "9999999999". char.IsDigit also accepts non-ASCII digits that the
-                    // tokenizer counts as non-numeric.
                     if (char.IsDigit(lhsToken[0]))
                     {
-                        int lhsDigit = System.Convert.ToInt32(lhsToken);
                         if (char.IsDigit(rhsToken[0]))
                         {
-                            int rhsDigit = System.Convert.ToInt32(rhsToken);
-
-                            if (lhsDigit < rhsDigit)
-                                result = -1;
-                            else if (lhsDigit > rhsDigit)
-                                result = 1;
+                            result = CompareDigitGroups(lhsToken, rhsToken);
                         }
                         else
                             result = -1;
@@ -266,15 +272,9 @@ namespace TallyConsoleApplication
                     result = 0;
                     if (char.IsDigit(lhsToken[0]))
                     {
-                        int lhsDigit = System.Convert.ToInt32(lhsToken);
                         if (char.IsDigit(rhsToken[0]))
                         {
-                            int rhsDigit = System.Convert.ToInt32(rhsToken);
-
-                            if (lhsDigit < rhsDigit)
-                                result = -1;
-                            else if (lhsDigit > rhsDigit)
-                                result = 1;
+                            result = CompareDigitGroups(lhsToken, rhsToken);
                         }
                         else
                             result = -1;

@@ -76,7 +76,7 @@ namespace TallyConsoleApplication
                 return _uniqueID.ToString();
             }
         }
-        private PrimaryKeyType _pkType = new PrimaryKeyType();
+        private PrimaryKeyType _pkType = PrimaryKeyType.UNIQUE_ID;
         public PrimaryKeyType PrimaryKeyType
         {
             get

@@ -256,7 +256,7 @@ namespace TallyConsoleApplication
             TSIOpenSettings tsi = TsiList.List.Find(item => item.TSIName == Name);
             if ( tsi == null )
             {
-                tsi = new TSIOpenSettings(Name, IPAddress1, IPAddress2, tsi.AssumeOnline);
+                tsi = new TSIOpenSettings(Name, IPAddress1, IPAddress2, true);
                 TsiList.List.Add(tsi);
             }
             TsiList.Add(tsi);
@@ -367,11 +367,11 @@ namespace TallyConsoleApplication
             {
                 String File1 = Utils.ConcatenatePathAndFile(TsiSSH.default_tc2_directory, FromName + ext);
                 String File2 = Utils.ConcatenatePathAndFile(TsiSSH.default_tc2_directory, ToName + ext);
-                // ConcatenatePathAndFile yields backslash separators, so they become forward
-                // slashes for the remote shell, and the first two characters of the joined path
-                // are dropped.
-                File1 = File1.Replace('\\', '/').Substring(2);
-                File2 = File2.Replace('\\', '/').Substring(2);
+                // ConcatenatePathAndFile yields a full local path (on Windows with backslash
+                // separators and a drive such as "C:"), so separators become forward slashes for
+                // the remote shell and the drive, if any, is dropped.
+                File1 = File1.Replace('\\', '/').Substring(System.IO.Path.GetPathRoot(File1).Length - 1);
+                File2 = File2.Replace('\\', '/').Substring(System.IO.Path.GetPathRoot(File2).Length - 1);
                 // Each embedded single quote becomes '\'' so the name stays inside one
                 // single-quoted shell argument. For example, a'b is sent as 'a'\''b'.
                 File1 = File1.Replace("'", "'\\''");
@@ -727,7 +727,7 @@ namespace TallyConsoleApplication
                     }
                     if (Session.Filename == "<New Unsaved Session>") TallySystem.TallySystemSessionSave(TSI.TSIName, TsiSSH.default_tsi_config_file, true);
                     // If the config file is not already in the local .tsiroot folder ...
-                    else if (System.IO.Path.GetDirectoryName(Session.Filename) + "\\" != Config.LocalTempFolder)
+                    else if (System.IO.Path.GetDirectoryName(Session.Filename) + System.IO.Path.DirectorySeparatorChar != Config.LocalTempFolder)
                     {
                         RemoteFilesInterface.CopySupportFiles(Session.Filename);
                         TallySystem.TallySystemSessionSave(TSI.TSIName, System.IO.Path.GetFileName(Session.Filename), true);

@@ -160,7 +160,7 @@ namespace TallyConsoleApplication
 
     /// <summary>
     /// RichTextBox that hides the caret again after every message it handles, so no caret ever
-    /// shows.
+    /// shows (on Windows; other platforms lack the user32 call).
     /// </summary>
     class RichEditReadOnly : RichTextBox
     {
@@ -170,7 +170,7 @@ namespace TallyConsoleApplication
         protected override void WndProc(ref System.Windows.Forms.Message m)
         {
             base.WndProc(ref m);
-            RichEditReadOnly.HideCaret(this.Handle);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT) RichEditReadOnly.HideCaret(this.Handle);
         }
     }
 }

@@ -200,15 +200,14 @@ namespace TallyConsoleApplication
                                 break;
                             default:
                                 // Global expression nodes may carry a suffix after
-                                // "globalControlNode:"; that suffix, taken from the offset
-                                // TALLY_AREAS_TAB, is passed as the table filter, and a bare node
-                                // passes an empty filter.
+                                // "globalControlNode:"; that suffix is passed as the table
+                                // filter, and a bare node passes an empty filter.
                                 if (t.Name.StartsWith("globalControlNode"))
                                 {
                                     string sn;
                                     if (t.Name.StartsWith("globalControlNode:"))
                                     {
-                                        sn = t.Name.Substring(TALLY_AREAS_TAB);
+                                        sn = t.Name.Substring("globalControlNode:".Length);
                                     }
                                     else
                                     {
@@ -260,7 +259,7 @@ namespace TallyConsoleApplication
                                 string sn;
                                 if (t.Name.StartsWith("globalControlNode:"))
                                 {
-                                    sn = t.Name.Substring(TALLY_AREAS_TAB);
+                                    sn = t.Name.Substring("globalControlNode:".Length);
                                 }
                                 else
                                 {

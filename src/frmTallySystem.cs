@@ -9,7 +9,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.IO;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using Renci.SshNet;
 using StackExchange.Redis;
 using Newtonsoft.Json.Linq;
@@ -72,7 +72,7 @@ namespace TallyConsoleApplication
 
             if (!FuncKeyLookup.ContainsKey(keyPress))
             {
-                TypeToAssign = GetCurrentTableType((IList)currentGridView.DataSource);
+                TypeToAssign = GetCurrentTableType(currentGridView == null ? null : (IList)currentGridView.DataSource);
                 if (_currentSelectedTreeNode != null)
                     ParametersToAssign = _currentSelectedTreeNode.Text;
 
@@ -233,6 +233,7 @@ namespace TallyConsoleApplication
                 if (FuncKeyLookup.ContainsKey(key))
                     FuncKeyLookup.Remove(key);
                 DisableFunctionKeyButtons(fk);
+                SetModifiedSession(true, false);
             }
             else if(e.ClickedItem == ContMenuItemAssignKey)
             {
@@ -339,10 +340,10 @@ namespace TallyConsoleApplication
             WizardNavigation.WizardNavOperation lastMenuTabOperation = null;
 
             string path = "";
-            // Everything up to the last backslash is the folder of the wizard HTML file, used
-            // below to turn image sources into absolute paths; with no backslash the path stays
-            // empty.
-            int pos = wizardHTML.LastIndexOf('\\');
+            // Everything up to the last directory separator is the folder of the wizard HTML file,
+            // used below to turn image sources into absolute paths; with no separator the path
+            // stays empty.
+            int pos = wizardHTML.LastIndexOf(Path.DirectorySeparatorChar);
             if (pos >= 0)
                 path = wizardHTML.Substring(0, pos);
 

@@ -110,7 +110,7 @@ namespace TallyConsoleApplication
                                 // Skip the unit that owns this table, since its rows were already
                                 // compared above.
                                 if ((Tables.gpiOutList[k].GPIOutput != table) &&
-                                    (tempDev.Port != null) &&  
+                                    (Tables.gpiOutList[k].InterfaceUnit.Port != null) &&
                                      Tables.gpiOutList[k].pkGPIOutputHash.ContainsKey(name)  && 
                                      Tables.gpiOutList[k].InterfaceUnit.Port.TSISystem ==
                                      tempDev.Port.TSISystem)
@@ -134,7 +134,7 @@ namespace TallyConsoleApplication
                                 for (int k = 0; k < Tables.controlPanelList.Count; k++)
                                 {
                                     if ((Tables.controlPanelList[k].PanelLEDs != table) &&
-                                        (tempDev.Port != null) &&
+                                        (Tables.controlPanelList[k].ControlPanel.Port != null) &&
                                          Tables.controlPanelList[k].pkCPanelLEDHash.ContainsKey(name) &&
                                          Tables.controlPanelList[k].ControlPanel.Port.TSISystem ==
                                          tempDev.Port.TSISystem)

@@ -1,7 +1,23 @@
-// SHELL: to be filled
+using System;
+
 namespace TallyConsoleApplication.Communication
 {
-    public class DiscoveredTSIEventArgs : System.EventArgs
+    /// <summary>
+    /// Carries one backup query reply to TSISystem. A query that got no reply is reported with
+    /// null event data instead.
+    /// </summary>
+    public class DiscoveredTSIEventArgs : EventArgs
     {
+        private UDPProtocol.TSIDiscoveryInfo _info;
+
+        public DiscoveredTSIEventArgs(UDPProtocol.TSIDiscoveryInfo info)
+        {
+            _info = info;
+        }
+
+        public UDPProtocol.TSIDiscoveryInfo TSIDiscoveryInfo
+        {
+            get { return _info; }
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace TallyConsoleApplication.Communication
         /// A queued outgoing message: the command, its raw bytes and progress bookkeeping for the
         /// scheduler.
         /// </summary>
-        public MessageScheduler.MessageCommand cmd = null;
+        public MessageScheduler.MessageCommand cmd;
         public byte[] buffer = null;
         public MessageScheduler.MessageProgress progress = new MessageScheduler.MessageProgress();
 

@@ -112,7 +112,8 @@ namespace TallyConsoleApplication.Communication
             QUERY_TSI_DATE,
             QUERY_TSI_TIME,
             SET_TSI_DATE,
-            SET_TSI_TIME
+            SET_TSI_TIME,
+            DETECT_CARD
         }
 
         public struct MessageProgress
@@ -486,7 +487,7 @@ namespace TallyConsoleApplication.Communication
             // selected. Every other item type is dropped, and the drop is logged.
             if ((!allMsgSend) && (selectedMsgLookup[frmTallySystem.MsgGroups.INPUT_OUTPUT_NAMES] == false))
             {
-                if ((selectedMsgLookup[frmTallySystem.MsgGroups.SOURCE_DEFINITIONS] == false) || (resource.IOType != ResourceItemIOType.SOURCE))
+                if ((selectedMsgLookup[frmTallySystem.MsgGroups.SOURCE_DEFINITIONS] == false) || (resource.IOType != ResourceItemType.INPUT))
                 {
                     Utils.WriteErrorLog1(string.Format("allMsg={0} IoName={1} SD={2} Type={3} ", allMsgSend,
                         selectedMsgLookup[frmTallySystem.MsgGroups.INPUT_OUTPUT_NAMES], selectedMsgLookup[frmTallySystem.MsgGroups.SOURCE_DEFINITIONS], resource.IOType), function, line, Utils.ErrorLogMode.FILE);
@@ -909,6 +910,7 @@ namespace TallyConsoleApplication.Communication
                             gpif.Address = gpiOutput.Address;
                             gpif.Size = gpiOutput.Size;
                             gpif.ControlStyleName = gpiOutput.ControlStyleName;
+                            gpif.TallyArea = gpiOutput.TallyArea;
                             gpiOutput.ReferencedVirtualGPIOutput = gpif;
                         }
                         request = new MessageRequest();
@@ -1011,6 +1013,7 @@ namespace TallyConsoleApplication.Communication
                                 gpif.Address = gpiOutput.GPIOutput[i].Address;
                                 gpif.Size = gpiOutput.GPIOutput[i].Size;
                                 gpif.ControlStyleName = gpiOutput.GPIOutput[i].ControlStyleName;
+                                gpif.TallyArea = gpiOutput.GPIOutput[i].TallyArea;
                                 gpiOutput.GPIOutput[i].ReferencedVirtualGPIOutput = gpif;
                             }
                             MessageRequest request = new MessageRequest();
@@ -1029,8 +1032,8 @@ namespace TallyConsoleApplication.Communication
                         }
                         else
                         {
-                            // A removal for an existing mirror is sent here, but the reference is
-                            // kept. Later calls on this overload send the removal again.
+                            // A removal for an existing mirror is sent once here, and the
+                            // reference is then dropped.
                             if (gpiOutput.GPIOutput[i].ReferencedVirtualGPIOutput != null)
                             {
                                 MessageRequest request = new MessageRequest();
@@ -1046,6 +1049,7 @@ namespace TallyConsoleApplication.Communication
                                 {
                                     messageQ.Add(request);
                                 }
+                                gpiOutput.GPIOutput[i].ReferencedVirtualGPIOutput = null;
                             }
                         }
                     }
@@ -1810,7 +1814,7 @@ namespace TallyConsoleApplication.Communication
                                 initObj.messageSender.SendMessage(initObj.messageScheduler.TSINetConnection, request.cmd, p.UpdateDirectDisplay((UMDDevice)request.msgData, request.msgParameters[0]), request.msgProgress, request.waitForResponse);
                                 break;
                             case MessageCommand.UPDATE_TCPIP:
-                                initObj.messageSender.SendMessage(initObj.messageScheduler.TSINetConnection, request.cmd, p.UpdateTCPIP((int)request.msgParameters[0], (IPAddress)request.msgParameters[1], (IPAddress)request.msgParameters[2]), request.msgProgress, request.waitForResponse);
+                                initObj.messageSender.SendMessage(initObj.messageScheduler.TSINetConnection, request.cmd, p.UpdateTCPIP((int)request.msgParameters[0], (IPAddress)request.msgParameters[2], (IPAddress)request.msgParameters[1]), request.msgProgress, request.waitForResponse);
                                 break;
                             // The sender is stopped and its thread joined before this loop ends.
                             // Setting quitFlag ends the loop after this pass, so any requests

@@ -1,5 +1,7 @@
-// SHELL: to be filled
 namespace TallyConsoleApplication.Communication
 {
-    public delegate void MessageSendHandler(object sender, System.EventArgs e);
+    /// <summary>
+    /// Handler of the MessageSend events (upload finished, upload failed, message queued).
+    /// </summary>
+    public delegate void MessageSendHandler(object sender, MessageSendEventArgs e);
 }

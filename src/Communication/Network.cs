@@ -278,11 +278,11 @@ namespace TallyConsoleApplication.Communication
                 {
                     Trace.LogError(cte._connection.Name + " (" + cte._connection.ConnectionPort + ") null / not connected - connection lost during receive check (2) ?");
                 }
-                // With NetworkBurst = 10, the loop makes 10 passes, sleeps 10 ms, then starts
-                // counting again.
+                // With NetworkBurst = 10 and NetworkDelay = 10, the loop makes 10 passes, sleeps
+                // 10 ms, then starts counting again.
                 if (++yieldcounter >= Config.NetworkBurst)
                 {
-                    Thread.Sleep(Config.NetworkBurst);
+                    Thread.Sleep(Config.NetworkDelay);
                     yieldcounter = 0;
                 }
             }

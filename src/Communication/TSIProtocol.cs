@@ -628,7 +628,7 @@ namespace TallyConsoleApplication.Communication
                         // The first chunk keeps the plain signal name. Later chunks are named
                         // "<name>_<n>", where n is the number of messages already in the list. For
                         // example, the second chunk of "CAM1" is "CAM1_1".
-                        if (currentIndex == 0)
+                        if (l.Count == 0)
                         {
                             resSignalName = signal.Name;
                         }
@@ -910,14 +910,14 @@ namespace TallyConsoleApplication.Communication
                     {
                         // Unlike UpdateDisplayUnit, the preamble here always uses the unit's own
                         // section and is written before the template is checked. A missing
-                        // template therefore returns the preamble without ETX.
+                        // template returns an empty array.
                         DisplayUnitPreamble(ref s, "SD", displayUnit, displayUnit.Section);
 
                         StatusDeviceTemplate.StatusDeviceInfo ts = (StatusDeviceTemplate.StatusDeviceInfo)port.deviceInfo;
 
                         if (null == ts)
                         {
-                            return s;
+                            return new byte[0];
                         }
 
                         // If this port holds a screen device and it is not sent as one, use the
@@ -1580,12 +1580,12 @@ namespace TallyConsoleApplication.Communication
                         // so that the total string length isn't too long
                         ArrayOps.ByteAppendSZ(ref s, value);
 
-                        // A missing template returns the variable part without ETX.
+                        // A missing template returns an empty array.
                         StatusDeviceTemplate.StatusDeviceInfo ts = (StatusDeviceTemplate.StatusDeviceInfo)umd.Port.deviceInfo;
 
                         if (null == ts)
                         {
-                            return s;
+                            return new byte[0];
                         }
 
                         // If this port holds a screen device, use the status device template
@@ -1685,6 +1685,7 @@ namespace TallyConsoleApplication.Communication
 
             try
             {
+                if (null != dest && dest.ReadOnly && !Config.TransmitReadOnlyEntries) return s;
                 ArrayOps.ByteAppend(ref s, "DS");
                 ArrayOps.ByteAppendSZ(ref s, signalName);
                 SignalUsageType signalUsage = SignalUsageType.SIGNAL_NORMAL;
@@ -1698,7 +1699,7 @@ namespace TallyConsoleApplication.Communication
                 }
 
                 // A null destination sends the empty clearing form. A read-only destination that
-                // is not transmitted returns "DS" and the name without ETX.
+                // is not transmitted returns an empty array (checked above).
                 if (null != dest)
                 {
                     if (!dest.ReadOnly || Config.TransmitReadOnlyEntries)

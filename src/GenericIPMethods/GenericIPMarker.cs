@@ -1,7 +1,0 @@
-// SHELL: to be filled
-namespace TallyConsoleApplication.GenericIPMethods
-{
-    public class GenericIPMarker
-    {
-    }
-}

@@ -1,7 +1,0 @@
-// SHELL: to be filled
-namespace TallyConsoleApplication.Programmer_Tools
-{
-    public class ProgrammerToolsMarker
-    {
-    }
-}

@@ -1,7 +1,0 @@
-// SHELL: to be filled
-namespace TallyConsoleApplication.XMLMethods
-{
-    public class XMLMarker
-    {
-    }
-}

@@ -1701,19 +1701,11 @@ namespace TallyConsoleApplication
         // File: the session side belongs to the session group, the TSI link to the link group.
         private void newToolStripMenuItem_Click(object sender, EventArgs e) { NewSession(); }
         private void openToolStripMenuItem_Click(object sender, EventArgs e) { OpenSession(); }
-        private void openFromTsiToolStripMenuItem_Click(object sender, EventArgs e)
-        {
-            using (frmTSIOpen dialog = new frmTSIOpen(this))
-            {
-                dialog.ShowDialog(this);
-            }
-        }
         private void openFromFTPBackupToolStripMenuItem_Click(object sender, EventArgs e) { OpenBackupOnTSI(); }
         private void openLocalBackupFileToolStripMenuItem_Click(object sender, EventArgs e) { OpenLocalBackupFile(); }
         private void mergeToolStripMenuItem_Click(object sender, EventArgs e) { MergeSession(false); }
         private void mergeAsReadOnlyToolStripMenuItem_Click(object sender, EventArgs e) { MergeSession(true); }
         private void mergeLibrariesToolStripMenuItem_Click(object sender, EventArgs e) { MergeLibraries(); }
-        private void importToolStripMenuItem_Click(object sender, EventArgs e) { ImportSession(); }
         private void saveToolStripMenuItem_Click(object sender, EventArgs e) { SaveSession(); }
         private void saveAsToolStripMenuItem_Click(object sender, EventArgs e) { SaveSessionAs(); }
         private void sendTSIMenuItem_Click(object sender, EventArgs e) { SendTSIConfiguration(false); }
@@ -1960,9 +1952,6 @@ namespace TallyConsoleApplication
 
         private void clearTSIBackupDirectoryToolStripMenuItem_Click(object sender, EventArgs e) { ClearTSIBackupDirectory(); }
         private void backupSessionToTSIToolStripMenuItem_Click(object sender, EventArgs e) { BackupSessionToTSI(); }
-        private void clusterActiveTSIsToolStripMenuItem_Click(object sender, EventArgs e) { ClusterActiveTSIs(true); }
-        private void unClusterActiveTSIsToolStripMenuItem_Click(object sender, EventArgs e) { ClusterActiveTSIs(false); }
-        private void UpdateTsiRedisMode_MenuItem_Click(object sender, EventArgs e) { UpdateTsiRedisMode(); }
 
         private void customizeInterfaceToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -1972,7 +1961,13 @@ namespace TallyConsoleApplication
             }
         }
 
-        private void configurationToolStripMenuItem_Click(object sender, EventArgs e) { ShowConfigurationDialog(); }
+        private void configurationToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (frmTSIOpen dialog = new frmTSIOpen(this))
+            {
+                dialog.ShowDialog(this);
+            }
+        }
 
         private void licensesToolStripMenuItem_Click(object sender, EventArgs e)
         {

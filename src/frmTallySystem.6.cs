@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
+using TallyConsoleApplication.Communication;
 
 namespace TallyConsoleApplication
 {
@@ -182,6 +183,289 @@ namespace TallyConsoleApplication
                     dataComStatusLabel.Text = status;
                 }));
             }
+        }
+        #endregion
+
+        #region Configuration upload
+        /// <summary>
+        /// "Update TSI Configuration" (selectedOnly false) and "Update Selected TSI Configuration"
+        /// (true, only the message groups picked in frmSelectMsgGroups): queues the configuration
+        /// on the scheduler of every active, connected TSI. Each scheduler reports the result on
+        /// the session (UploadedToTSIToday, LastUploadSuccessful) once the end marker has gone out.
+        /// </summary>
+        public void SendTSIConfiguration(bool selectedOnly)
+        {
+            List<TSISystem> targets = new List<TSISystem>();
+            foreach (TSISystem tsi in currentTSIConnections.ToList())
+            {
+                if (tsi.Active && tsi.scheduler != null && tsi.TSISocket != null && tsi.TSISocket.IsConnected())
+                {
+                    targets.Add(tsi);
+                }
+            }
+            if (targets.Count == 0)
+            {
+                MessageBox.Show(this, "No active TSI is connected.", "Update TSI Configuration", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+
+            Dictionary<MsgGroups, bool> selection = null;
+            if (selectedOnly)
+            {
+                using (frmSelectMsgGroups picker = new frmSelectMsgGroups())
+                {
+                    if (picker.ShowDialog(this) != DialogResult.OK)
+                    {
+                        return;
+                    }
+                    selection = picker.Selection;
+                }
+            }
+
+            foreach (TSISystem tsi in targets)
+            {
+                // The Schedule* methods test the groups while queuing, so the filter is lifted
+                // again as soon as this unit's requests are queued; incremental updates that
+                // follow are not filtered.
+                tsi.scheduler.allMsgSend = !selectedOnly;
+                if (selectedOnly)
+                {
+                    tsi.scheduler.selectedMsgLookup = new Dictionary<MsgGroups, bool>(selection);
+                }
+                try
+                {
+                    ScheduleTSIConfiguration(tsi);
+                }
+                finally
+                {
+                    tsi.scheduler.allMsgSend = true;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Queues the whole configuration for one unit in the order the unit builds it: devices,
+        /// GPI hardware, sources and signals, names, output controls, displays, GPI outputs, RCP
+        /// LEDs, variables and tally areas. Each step carries its i of n for the progress window,
+        /// which is shown first and closed after the end marker and the backup request.
+        /// </summary>
+        private void ScheduleTSIConfiguration(TSISystem tsi)
+        {
+            MessageScheduler s = tsi.scheduler;
+            PortAddressMapper mapper = new PortAddressMapper();
+            string function = Utils.__FUNCTION__();
+            int i;
+            int n;
+
+            s.ScheduleShowProgressBar();
+            s.ScheduleStartTSIConfiguration();
+
+            // Router and switcher ports, each with its router properties.
+            List<PortDevice> resourcePorts = new List<PortDevice>(PortDeviceList.swrPortDeviceList);
+            resourcePorts.AddRange(PortDeviceList.rtrPortDeviceList);
+            for (i = 0; i < resourcePorts.Count; i++)
+            {
+                PortDevice port = resourcePorts[i];
+                s.ScheduleUpdateResourceDevice(port, i + 1, resourcePorts.Count);
+                s.ScheduleUpdatePropertiesRouter(port, false, port.UsedAsShortNameSource, port.UsedAsLongNameSource,
+                    port.CreatesAllInputs, port.CreatesAllOutputs, port.NonVolatile, i + 1, resourcePorts.Count);
+            }
+
+            // GPIO device types: one DT message per unit, from that unit's GPI ports. The legacy
+            // form sends every GPI port in a single message.
+            if (Config.LegacyGPIDTSpec)
+            {
+                s.ScheduleUpdateGPIODeviceTypes(new List<PortDevice>(PortDeviceList.gpiPortDeviceList));
+            }
+            else
+            {
+                foreach (TSISystem unit in TSISystemList.tsiSystemList)
+                {
+                    List<PortDevice> unitPorts = new List<PortDevice>();
+                    foreach (PortDevice port in PortDeviceList.gpiPortDeviceList)
+                    {
+                        if (port.TSISystem == unit)
+                        {
+                            unitPorts.Add(port);
+                        }
+                    }
+                    if (unitPorts.Count > 0)
+                    {
+                        s.ScheduleUpdateGPIODeviceTypes(unitPorts);
+                    }
+                }
+            }
+
+            s.ScheduleUpdateParallelPortAddresses(mapper);
+
+            // Virtual GPI devices are numbered per unit: the index picks the device's letter.
+            Dictionary<string, int> vgpiTotal = new Dictionary<string, int>();
+            Dictionary<string, int> vgpiIndex = new Dictionary<string, int>();
+            foreach (VirtualGPIDevice device in Tables.interfaceDeviceVGPIList)
+            {
+                string key = VirtualGPIDeviceUnitKey(device);
+                vgpiTotal[key] = (vgpiTotal.ContainsKey(key) ? vgpiTotal[key] : 0) + 1;
+            }
+            foreach (VirtualGPIDevice device in Tables.interfaceDeviceVGPIList)
+            {
+                string key = VirtualGPIDeviceUnitKey(device);
+                vgpiIndex[key] = (vgpiIndex.ContainsKey(key) ? vgpiIndex[key] : 0) + 1;
+                s.ScheduleUpdateVirtualGPIDevice(device, mapper, vgpiIndex[key], vgpiTotal[key]);
+            }
+
+            n = Tables.interfaceDevice4212List.Count;
+            for (i = 0; i < n; i++)
+            {
+                s.ScheduleUpdateParallel4212Device(Tables.interfaceDevice4212List[i], mapper, i + 1, n);
+            }
+
+            // Sources are the inputs of the distribution device; signals may start at them.
+            n = Tables.sourceList.Count;
+            for (i = 0; i < n; i++)
+            {
+                s.ScheduleUpdateResourceItem(ResourceItemType.INPUT, Tables.sourceList[i], Session.DADeviceName, "", i + 1, n, function, Utils.__LINE__());
+            }
+            n = Tables.signalList.Count;
+            for (i = 0; i < n; i++)
+            {
+                s.ScheduleUpdateInterconnect(Tables.signalList[i], false, i + 1, n);
+            }
+
+            // Router and switcher input and output names, level by level, with the properties
+            // of the items whose redirect or re-entry was changed.
+            List<KeyValuePair<ResourceItemIO, ResourceDevice>> items = new List<KeyValuePair<ResourceItemIO, ResourceDevice>>();
+            foreach (TopologyObject device in Tables.switcherRouterDeviceList)
+            {
+                List<ResourceDevice> levels = new List<ResourceDevice>(device._swrResourceDevices);
+                levels.AddRange(device._rtrResourceDevices);
+                foreach (ResourceDevice level in levels)
+                {
+                    foreach (ResourceItemIO item in level.InputItems)
+                    {
+                        items.Add(new KeyValuePair<ResourceItemIO, ResourceDevice>(item, level));
+                    }
+                    foreach (ResourceItemIO item in level.OutputItems)
+                    {
+                        items.Add(new KeyValuePair<ResourceItemIO, ResourceDevice>(item, level));
+                    }
+                }
+            }
+            n = items.Count;
+            for (i = 0; i < n; i++)
+            {
+                ResourceItemIO item = items[i].Key;
+                string deviceName = items[i].Value.Owner.Name;
+                s.ScheduleUpdateResourceItem(item.IOType, item, deviceName, items[i].Value.Level, i + 1, n, function, Utils.__LINE__());
+                if (item.RedirectModified || item.ReentryModified)
+                {
+                    s.ScheduleUpdatePropertiesIO(item.IOType, item, deviceName, items[i].Value.Level, false, i + 1, n);
+                }
+            }
+
+            n = Tables.destList.Count;
+            for (i = 0; i < n; i++)
+            {
+                s.ScheduleUpdateResourceOutputControl(Tables.destList[i], i + 1, n);
+            }
+
+            // Display units first, then their controls, attributes and text overrides.
+            n = Tables.umdDeviceList.Count;
+            for (i = 0; i < n; i++)
+            {
+                UMDDevice umd = Tables.umdDeviceList[i];
+                if (umd.IsSerialID_IPAdrs)
+                {
+                    s.ScheduleUpdateDisplayUnitIP(umd, false, new IPAddress(umd.SerialNumberOnTSI), false, i + 1, n);
+                }
+                else
+                {
+                    s.ScheduleUpdateDisplayUnit(umd, false, false, i + 1, n);
+                }
+            }
+            for (i = 0; i < n; i++)
+            {
+                s.ScheduleUpdateDisplayUnitControl(Tables.umdDeviceList[i], new StatusDeviceControlSelection(), i + 1, n);
+            }
+            for (i = 0; i < n; i++)
+            {
+                s.ScheduleUpdateDisplayUnitAttribute(Tables.umdDeviceList[i], i + 1, n);
+            }
+            List<UMDDevice> overridden = new List<UMDDevice>();
+            foreach (UMDDevice umd in Tables.umdDeviceList)
+            {
+                if (!String.IsNullOrEmpty(umd.ControlOverride))
+                {
+                    overridden.Add(umd);
+                }
+            }
+            for (i = 0; i < overridden.Count; i++)
+            {
+                s.ScheduleUpdateStatusDeviceTextOverride(overridden[i], i + 1, overridden.Count);
+            }
+
+            // GPI outputs (the scheduler adds their virtual mirrors), then their controls.
+            foreach (GPIOutputUnit unit in Tables.gpiOutList)
+            {
+                s.ScheduleUpdateGPIOut(unit, false, mapper);
+            }
+            foreach (GPIOutputUnit unit in Tables.gpiOutList)
+            {
+                s.ScheduleUpdateGPIOutControl(unit, mapper);
+            }
+
+            foreach (CPanel panel in Tables.controlPanelList)
+            {
+                s.ScheduleUpdateRCPLED(panel, false, mapper);
+            }
+            foreach (CPanel panel in Tables.controlPanelList)
+            {
+                s.ScheduleUpdateRCPLEDControl(panel, mapper);
+            }
+
+            // Global expressions and the subroutines of every extended table.
+            List<GlobalExpression> expressions = Tables.globalExpList.GetUnfilteredList();
+            foreach (ExtendedGlobalTable table in Tables.extendedGlobalExpList)
+            {
+                expressions.AddRange(table.globalExpressionTableEntries.GetUnfilteredList());
+            }
+            for (i = 0; i < expressions.Count; i++)
+            {
+                s.ScheduleUpdateGlobalExpression(expressions[i], i + 1, expressions.Count);
+            }
+
+            // Tally areas are numbered by their place in their table (as DEtallyarea numbers
+            // them), their tally types from 1; at most 8 types of an area are sent.
+            List<IList<TallyArea>> areaTables = new List<IList<TallyArea>> { Tables.legacyTallyAreaList, Tables.multiCRTallyAreaList };
+            n = 0;
+            foreach (IList<TallyArea> areas in areaTables)
+            {
+                foreach (TallyArea area in areas)
+                {
+                    n += Math.Min(area._entryTable.Count, MaxTallyTypesPerArea);
+                }
+            }
+            i = 0;
+            foreach (IList<TallyArea> areas in areaTables)
+            {
+                for (int a = 0; a < areas.Count; a++)
+                {
+                    for (int t = 0; t < areas[a]._entryTable.Count && t < MaxTallyTypesPerArea; t++)
+                    {
+                        s.ScheduleUpdateTallyArea(tsi, a + 1, t + 1, areas[a], false, ++i, n);
+                    }
+                }
+            }
+
+            s.ScheduleEndTSIConfiguration();
+            s.ScheduleBackupConfiguration(tsi);
+            s.ScheduleCloseProgressBar();
+        }
+
+        private const int MaxTallyTypesPerArea = 8;
+
+        private static string VirtualGPIDeviceUnitKey(VirtualGPIDevice device)
+        {
+            return (device.Port == null ? null : device.Port.TSIName) ?? "";
         }
         #endregion
 

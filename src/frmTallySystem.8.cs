@@ -4,7 +4,9 @@ using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using TallyConsoleApplication.Communication;
 using TallyConsoleApplication.SSH_handler;
 using TSIBackupManagerLib;
 
@@ -162,6 +164,65 @@ namespace TallyConsoleApplication
             return backup;
         }
 
+        /// <summary>
+        /// Tools / Backup Session to TSI: backs up the session file to each active unit that is
+        /// not already busy with a backup. A modified session may be saved first.
+        /// </summary>
+        private void BackupSessionToTSI()
+        {
+            List<TSISystem> units = GetActiveTSIs();
+            if (units == null || !PromptSaveModifiedSession())
+                return;
+            foreach (TSISystem tsi in units)
+            {
+                if (tsi.BackupProcess != null && tsi.BackupProcess.IsBackupRunning())
+                {
+                    Trace.TraceEvent("Backup to " + tsi.Name + " skipped: a previous backup process is still running...");
+                    continue;
+                }
+                tsi.BackupProcess = StartBackupAfterUpload(tsi);
+                if (tsi.BackupProcess == null)
+                {
+                    MessageBox.Show(this, "Save the session to a file before backing it up.", "Backup Session to TSI", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Tools / Clear TSI Backup Directory: after confirmation, deletes the backup folder
+        /// contents on each active unit on a worker thread, then queries the backup state again.
+        /// </summary>
+        private void ClearTSIBackupDirectory()
+        {
+            List<TSISystem> units = GetActiveTSIs();
+            if (units == null || MessageBox.Show(this, "Delete all session backups on " + string.Join(", ", units.Select(t => t.Name)) + "?",
+                "Clear TSI Backup Directory", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                return;
+            TSIBackup clear = new TSIBackup();
+            clear.FinishedBackup += (sender, e) => SetBackupStatus(e.FinishedBackupInfo);
+            clear.FailedBackup += (sender, e) => ShowRestoreResult("Clearing the backups on " + e.TSIName + " failed:\n" + e.FailedDescription, MessageBoxIcon.Error);
+            Task.Run(() =>
+            {
+                clear.ClearFilesFromTSI(units);
+                units.ForEach(t => t.RunBackupQuery());
+            });
+        }
+
+        /// <summary>
+        /// The active units; null, after telling the user, when there are none.
+        /// </summary>
+        private List<TSISystem> GetActiveTSIs()
+        {
+            List<TSISystem> units = TSISystemList.tsiSystemList.Cast<TSISystem>().Where(t => t.Active).ToList();
+            if (units.Count == 0)
+            {
+                MessageBox.Show(this, "There is no active TSI in the session.", "TSI Backup", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return null;
+            }
+            return units;
+        }
+
         private void SetBackupStatus(string text)
         {
             if (InvokeRequired)
@@ -171,6 +232,86 @@ namespace TallyConsoleApplication
                 return;
             }
             backupProgressLabel.Text = text;
+        }
+        #endregion
+
+        #region Backup state of the connected units
+        private ToolStripStatusLabel tsiBackupStateLabel;
+
+        /// <summary>
+        /// Shows, beside the backup progress label, the backup state and free disk space last
+        /// reported by each connected unit with Backup set; red when a backup is missing, damaged
+        /// or out of date, the unit did not answer, or free space is below the configured minimum.
+        /// Safe to call from any thread.
+        /// </summary>
+        public void UpdateConnectedTSIBackupStateToolbar()
+        {
+            if (InvokeRequired)
+            {
+                if (IsHandleCreated)
+                    BeginInvoke(new MethodInvoker(UpdateConnectedTSIBackupStateToolbar));
+                return;
+            }
+            if (tsiBackupStateLabel == null)
+            {
+                tsiBackupStateLabel = new ToolStripStatusLabel();
+                tsiBackupStateLabel.BorderSides = ToolStripStatusLabelBorderSides.Left;
+                tsiBackupStateLabel.BorderStyle = Border3DStyle.SunkenOuter;
+                statusStrip.Items.Insert(statusStrip.Items.IndexOf(backupProgressLabel) + 1, tsiBackupStateLabel);
+            }
+            List<string> states = new List<string>();
+            List<string> details = new List<string>();
+            bool warning = false;
+            foreach (TSISystem tsi in TSISystemList.tsiSystemList)
+            {
+                if (!tsi.Backup || tsi.TSISocket == null || !tsi.TSISocket.IsConnected())
+                    continue;
+                bool ok;
+                string state = BackupStateText(tsi, out ok);
+                if (tsi.CurrentFreeSpace != -1)
+                {
+                    state += ", " + FormatDiskSize(tsi.CurrentFreeSpace) + " free" + (tsi.CurrentTotalSpace != -1 ? " of " + FormatDiskSize(tsi.CurrentTotalSpace) : "");
+                    ok &= !Config.UseMinBackupFreeSpace || tsi.CurrentFreeSpace >= (double)Config.MinBackupFreeSpace * 1024;
+                }
+                warning |= !ok;
+                states.Add(tsi.Name + ": " + state);
+                details.Add(tsi.Name + " (" + tsi.IPAddress + "): " + tsi.BackupProtocolUsed + " " + tsi.CommMsg);
+            }
+            tsiBackupStateLabel.Visible = states.Count > 0;
+            tsiBackupStateLabel.Text = string.Join(" | ", states);
+            tsiBackupStateLabel.ToolTipText = string.Join(Environment.NewLine, details);
+            tsiBackupStateLabel.ForeColor = warning ? Color.Red : SystemColors.ControlText;
+        }
+
+        /// <summary>
+        /// The state of the unit's backup files (one status per file); ok when all are valid and
+        /// none is known to be out of date.
+        /// </summary>
+        private static string BackupStateText(TSISystem tsi, out bool ok)
+        {
+            List<UDPProtocol.FileControlActionValidateStatus> valid = tsi.BackupValidationStatus ?? new List<UDPProtocol.FileControlActionValidateStatus>();
+            List<UDPProtocol.ConfigStatus> config = tsi.BackupConfigStatus ?? new List<UDPProtocol.ConfigStatus>();
+            ok = false;
+            if (tsi.BackupProtocolUsed != null && tsi.BackupProtocolUsed.StartsWith("Fail"))
+                return "no backup reply";
+            if (valid.Contains(UDPProtocol.FileControlActionValidateStatus.INVALID))
+                return "backup invalid";
+            if (valid.Contains(UDPProtocol.FileControlActionValidateStatus.NOT_FOUND))
+                return "no backup";
+            if (valid.Count == 0 || valid.Contains(UDPProtocol.FileControlActionValidateStatus.NONE))
+            {
+                ok = true;
+                return "backup state unknown";
+            }
+            if (config.Contains(UDPProtocol.ConfigStatus.OUT_OF_DATE))
+                return "backup out of date";
+            ok = true;
+            return config.Count > 0 && config.All(c => c == UDPProtocol.ConfigStatus.CURRENT) ? "backup current" : "backup valid";
+        }
+
+        private static string FormatDiskSize(int bytes)
+        {
+            return bytes >= 1024 * 1024 ? (bytes / (1024.0 * 1024)).ToString("0.0") + " MB" : (bytes / 1024) + " KB";
         }
         #endregion
 
@@ -191,7 +332,7 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Offers to open the restored session.
+        /// Opens the restored session.
         /// </summary>
         private void restore_FinishedRestore(object sender, RestoreEventArgs e)
         {
@@ -200,8 +341,83 @@ namespace TallyConsoleApplication
                 BeginInvoke(new Action<object, RestoreEventArgs>(restore_FinishedRestore), sender, e);
                 return;
             }
-            if (MessageBox.Show("The session was restored to " + e.FileName + ".\nOpen it now?", "Restore", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
-                SetupSession(e.FileName);
+            OpenSession(e.FileName);
+        }
+
+        /// <summary>
+        /// File / Open Backup On TSI: picks an active unit and one of the session backups in its
+        /// TSIBCKUP folder, restores it into the backup folder on a worker thread, and opens it
+        /// when done (restore_FinishedRestore).
+        /// </summary>
+        private void OpenBackupOnTSI()
+        {
+            if (restoreProcess.IsRunning)
+            {
+                MessageBox.Show(this, "A restore is already running.", "Open Backup On TSI", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+            List<TSISystem> units = GetActiveTSIs();
+            if (units == null || !PromptSaveModifiedSession())
+                return;
+            string unitName = PickItem("Open Backup On TSI", "TSI:", units.Select(t => t.Name).ToList());
+            if (unitName == null)
+                return;
+            TSISystem tsi = units.First(t => t.Name == unitName);
+            List<FTPFileProperty> files = new List<FTPFileProperty>();
+            try
+            {
+                Cursor = Cursors.WaitCursor;
+                new FTPHelper().FTPListDirectory("ftp://" + tsi.IPAddress + "/TSIBCKUP", files, false);
+            }
+            catch (System.Net.WebException ex)
+            {
+                MessageBox.Show(this, "The backups on " + tsi.Name + " (" + tsi.IPAddress + ") could not be listed:\n" + ex.Message, "Open Backup On TSI", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            finally
+            {
+                Cursor = Cursors.Default;
+            }
+            // Each backed-up session has a manifest <name>.txt beside its chunks.
+            List<string> sessions = files.Where(f => f.name.EndsWith(".txt", StringComparison.OrdinalIgnoreCase)).Select(f => Path.GetFileNameWithoutExtension(f.name)).ToList();
+            if (sessions.Count == 0)
+            {
+                MessageBox.Show(this, "There is no session backup on " + tsi.Name + ".", "Open Backup On TSI", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+            string sessionName = PickItem("Open Backup On TSI", "Session backup on " + tsi.Name + ":", sessions);
+            if (sessionName == null)
+                return;
+            Directory.CreateDirectory(Config.BackupFilesFolder);
+            restoreProcess.Start(tsi.IPAddress, sessionName, Config.BackupFilesFolder);
+        }
+
+        /// <summary>
+        /// Lets the user pick one of items; a single item is taken without asking. Null on cancel.
+        /// </summary>
+        private string PickItem(string title, string prompt, List<string> items)
+        {
+            if (items.Count == 1)
+                return items[0];
+            using (Form form = new Form())
+            {
+                Label label = new Label { Text = prompt, Location = new Point(12, 9), AutoSize = true };
+                ListBox list = new ListBox { Location = new Point(12, 28), Size = new Size(296, 150) };
+                Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(152, 188) };
+                Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(233, 188) };
+                list.Items.AddRange(items.ToArray());
+                list.SelectedIndex = 0;
+                list.DoubleClick += (sender, e) => form.DialogResult = DialogResult.OK;
+                form.Text = title;
+                form.ClientSize = new Size(320, 223);
+                form.FormBorderStyle = FormBorderStyle.FixedDialog;
+                form.StartPosition = FormStartPosition.CenterParent;
+                form.MinimizeBox = form.MaximizeBox = form.ShowInTaskbar = false;
+                form.AcceptButton = ok;
+                form.CancelButton = cancel;
+                form.Controls.AddRange(new Control[] { label, list, ok, cancel });
+                return form.ShowDialog(this) == DialogResult.OK ? (string)list.SelectedItem : null;
+            }
         }
 
         private void ShowRestoreResult(string text, MessageBoxIcon icon)

@@ -118,6 +118,9 @@ namespace TallyConsoleApplication
             _mappedColumn = new ColumnMapping(this);
             PassiveValidate = true;
             DynamicColumnPrefix = "";
+            // Rows are added through Insert > Row: Mono's grid fails on its own new-row line and
+            // on a row added to a bound list while that line is shown.
+            AllowUserToAddRows = false;
         }
 
         #endregion

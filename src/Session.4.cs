@@ -723,26 +723,11 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Writes the RCP macro definitions as empty macro_entry elements, the form
-        /// ReadMacroDefinitionEntries reads. The section is closed with a full end tag, so an
-        /// empty list still reads back as an empty list.
+        /// Writes the RCP macro definitions in the form ReadMacroDefinitionEntries reads.
         /// </summary>
         private void SaveSessionMacroDefinitions(XmlTextWriter writer)
         {
-            writer.WriteStartElement(MACRO_DEFINITIONS_TAG);
-            WriteSectionSortAttributes(writer, frmTallySystem.GetGridView(GridType.RCP_MACRO_DEFINITIONS), Tables.RCPMacroDefinitionList);
-            foreach (RCPMacroDefinition macro in Tables.RCPMacroDefinitionList.GetUnsortedList())
-            {
-                if (!macro.ReadOnly && !string.IsNullOrEmpty(macro.Name))
-                {
-                    writer.WriteStartElement("macro_entry");
-                    writer.WriteAttributeString("name", macro.Name);
-                    writer.WriteAttributeString("value", macro.Value ?? "");
-                    writer.WriteAttributeString("comments", macro.Comment ?? "");
-                    writer.WriteEndElement();
-                }
-            }
-            writer.WriteFullEndElement();
+            WriteMacroDefinitions(writer, GridType.RCP_MACRO_DEFINITIONS, Tables.RCPMacroDefinitionList);
         }
 
         private bool LoadSessionMacroDefinitions(XmlTextReader reader, string s, bool loadFileAsReadOnly, ref Exception ex)
@@ -767,8 +752,9 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Writes the list of tally maps, so that the tally_map_layouts section that follows finds
-        /// its maps when the file is read.
+        /// Writes the list of tally maps with their inputs, so that the tally_map_layouts section
+        /// that follows finds its maps and inputs when the file is read. The objects dropped
+        /// into the inputs' expressions go in parameter_objects.
         /// </summary>
         private void SaveSessionTallyMaps(XmlTextWriter writer)
         {
@@ -779,10 +765,52 @@ namespace TallyConsoleApplication
                 {
                     writer.WriteStartElement("tally_map_entry");
                     WriteXMLElementSet(writer, "name", map.Name);
+                    WriteListStart(writer, "tally_map_inputs", null, GridType.TALLY_MAP_INPUTS, map.TallyMapInputList);
+                    foreach (TallyMapInput input in map.TallyMapInputList.GetUnsortedList())
+                    {
+                        if (IsSaved(input))
+                        {
+                            writer.WriteStartElement("tally_map_input");
+                            WriteXMLElementSet(writer, "name", input.Name);
+                            WriteXMLElementSet(writer, "output_device_type", input.OutputDeviceType);
+                            WriteCDataElement(writer, "expression", input.Expression);
+                            WriteCDataElement(writer, "comment", input.Comment);
+                            writer.WriteEndElement();
+                        }
+                    }
+                    writer.WriteEndElement();
                     writer.WriteEndElement();
                 }
             }
             writer.WriteFullEndElement();
+        }
+
+        /// <summary>
+        /// Reads the inputs of a tally map into its list; the map is not in a table yet.
+        /// </summary>
+        private void ReadTallyMapInputs(XmlTextReader reader, TallyMap map, bool loadFileAsReadOnly)
+        {
+            ReadList(reader, GridType.TALLY_MAP_INPUTS, map.TallyMapInputList, delegate
+            {
+                TallyMapInput input = new TallyMapInput(map);
+                input.ReadOnly = loadFileAsReadOnly;
+                ReadEntryFields(reader, delegate(string tag)
+                {
+                    switch (tag)
+                    {
+                        case "name": input.Name = ReadText(reader); break;
+                        case "output_device_type": input.OutputDeviceType = ReadText(reader); break;
+                        case "expression": input.Expression = ReadText(reader); break;
+                        case "comment": input.Comment = ReadText(reader); break;
+                        default: reader.Skip(); break;
+                    }
+                });
+                if (!string.IsNullOrEmpty(input.Name))
+                {
+                    map.TallyMapInputList.Add(input);
+                }
+                return true;
+            });
         }
 
         private bool LoadSessionTallyMaps(XmlTextReader reader, string s, bool loadFileAsReadOnly, ref Exception ex)
@@ -809,14 +837,27 @@ namespace TallyConsoleApplication
                     {
                         if (reader.Name == "name")
                             map.Name = XmlElementIO.ReadElementText(reader);
+                        else if (reader.Name == "tally_map_inputs")
+                            ReadTallyMapInputs(reader, map, loadFileAsReadOnly);
                         else
                             reader.Skip();
                     }
                     reader.ReadEndElement();
-                    if (!string.IsNullOrEmpty(map.Name) &&
-                        InsertTableMethod(s, Tables.tallyMapList, map) == TableOperationResult.CANCELLED)
+                    if (string.IsNullOrEmpty(map.Name))
+                    {
+                        continue;
+                    }
+                    TableOperationResult result = InsertTableMethod(s, Tables.tallyMapList, map);
+                    if (result == TableOperationResult.CANCELLED)
                     {
                         return false;
+                    }
+                    if (result != TableOperationResult.SKIPPED)
+                    {
+                        foreach (TallyMapInput input in map.TallyMapInputList)
+                        {
+                            _insertedEntries.Add(input);
+                        }
                     }
                 }
                 reader.ReadEndElement();
@@ -1062,8 +1103,12 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Writes the whole session to fileName. The sections are written in the order they must
-        /// be read: ports before the interface devices and UMDs that name them, devices before
-        /// the layouts and maps that place them, each list before its layouts.
+        /// be read: ports before the interface devices, switchers, routers and UMDs that name
+        /// them; expressions before the destinations, displays and outputs that use them as
+        /// styles; tally types and destinations before the tally areas, and these before the
+        /// UMDs that name them; sources before signals; outputs and button groups before the
+        /// layouts and maps that place them, each list before its layouts; and the objects
+        /// dropped into expressions last, since they can be of any kind.
         /// </summary>
         public bool SaveSession(string fileName, ref Exception ex)
         {
@@ -1085,15 +1130,28 @@ namespace TallyConsoleApplication
                         SaveSessionPort(writer, section.List, section.Name);
                     }
                     SaveSessionInterfaceDevices(writer);
+                    SaveSessionSwitcherRouterDevices(writer);
+                    SaveSessionExpressions(writer);
+                    SaveSessionTallyTypes(writer);
+                    SaveSessionSources(writer);
+                    SaveSessionInputDefinitions(writer);
+                    SaveSessionSignals(writer);
+                    SaveSessionDestinations(writer);
+                    SaveSessionTallyAreas(writer, LEGACY_TALLY_AREAS_TAG, Tables.legacyTallyAreaList);
+                    SaveSessionTallyAreas(writer, MULTI_CR_TALLY_AREAS_TAG, Tables.multiCRTallyAreaList);
                     SaveSessionUMDDevices(writer);
-                    SaveSessionUMDParameterObjects(writer);
+                    SaveSessionGPIOutputs(writer);
+                    SaveSessionPanelLEDs(writer);
                     SaveSessionMonitorWalls(writer);
                     SaveSessionLayout(writer);
+                    SaveSessionRCPButtonGroups(writer);
                     SaveSessionRCPLayouts(writer);
                     SaveSessionRCPPanelLayout(writer);
                     SaveSessionMacroDefinitions(writer);
                     SaveSessionTallyMaps(writer);
                     SaveSessionTallyMapLayouts(writer);
+                    SaveSessionUMDParameterObjects(writer);
+                    SaveSessionParameterObjects(writer);
                     SaveSessionInterface(writer);
 
                     writer.WriteEndElement();
@@ -1148,6 +1206,7 @@ namespace TallyConsoleApplication
             }
             _version = SESSION_FORMAT_VERSION;
             _insertedEntries.Clear();
+            _dynamicColumnNames.Clear();
             try
             {
                 using (XmlTextReader reader = new XmlTextReader(fileName))
@@ -1188,6 +1247,7 @@ namespace TallyConsoleApplication
                         }
                     }
                 }
+                AssignSwitcherBuses();
                 return ReadStatus.SUCCESS;
             }
             catch (Exception e)
@@ -1233,6 +1293,11 @@ namespace TallyConsoleApplication
                     return LoadSessionInterface(reader, ref ex);
                 case TSI_SYSTEMS_TAG:
                     return LoadSessionTSISystems(reader, s, readOnly, ref ex);
+            }
+            bool result = false;
+            if (TryLoadTableSection(reader, s, readOnly, ref result, ref ex))
+            {
+                return result;
             }
             foreach (PortSection section in PortSections)
             {

@@ -1,0 +1,94 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TallyConsoleApplication.Tests
+{
+    /// <summary>
+    /// Starts the program's main window once, as Main does, for the tests that run through it.
+    /// </summary>
+    public class ProgramFixture : IDisposable
+    {
+        public frmTallySystem Form { get; private set; }
+
+        public ProgramFixture()
+        {
+            Form = new frmTallySystem();
+            Form.Show();
+            Pump(500);
+        }
+
+        /// <summary>
+        /// Lets the window handle its pending messages for a while.
+        /// </summary>
+        public static void Pump(int milliseconds = 100)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            do
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(5);
+            }
+            while (watch.ElapsedMilliseconds < milliseconds);
+        }
+
+        /// <summary>
+        /// Clicks a menu item of the main window, given its path of menu texts ("&" ignored).
+        /// </summary>
+        public void ClickMenu(params string[] path)
+        {
+            ToolStripItemCollection items = Form.MainMenuStrip.Items;
+            ToolStripMenuItem item = null;
+            foreach (string text in path)
+            {
+                item = items.OfType<ToolStripMenuItem>().First(i => i.Text.Replace("&", "").TrimEnd('.') == text);
+                items = item.DropDownItems;
+            }
+            item.PerformClick();
+            Pump();
+        }
+
+        /// <summary>
+        /// Opens a table's editor, adds a row with Insert > Row and returns the new row's object.
+        /// </summary>
+        public T AddRow<T>(TableType table, string param = null)
+        {
+            Form.NavigateToTable(table, param);
+            // The Edit and Insert menus follow the open editor every half second.
+            Pump(600);
+            IList rows = Form.GetTableDatasource(table, param);
+            int count = rows.Count;
+            ClickMenu("Insert", "Row");
+            Assert.Equal(count + 1, rows.Count);
+            return (T)rows[count];
+        }
+
+        /// <summary>
+        /// Types a value into the open editor's cell of the given row, in the column bound to the
+        /// given property.
+        /// </summary>
+        public void SetCell(object row, string property, object value)
+        {
+            DataGridView grid = frmTallySystem.GetGridViewList().First(g => g != null && g.DataSource is IList && ((IList)g.DataSource).Contains(row));
+            int rowIndex = ((IList)grid.DataSource).IndexOf(row);
+            DataGridViewColumn column = grid.Columns.Cast<DataGridViewColumn>().First(c => c.DataPropertyName == property);
+            grid[column.Index, rowIndex].Value = value;
+            Pump(20);
+        }
+
+        public void Dispose()
+        {
+            Form.Dispose();
+        }
+    }
+
+    [CollectionDefinition("Program")]
+    public class ProgramCollection : ICollectionFixture<ProgramFixture>
+    {
+    }
+}

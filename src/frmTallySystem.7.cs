@@ -131,11 +131,14 @@ namespace TallyConsoleApplication
         #region Loading
 
         /// <summary>
-        /// Empties every session table and the session's properties.
+        /// Empties every session table, the inputs the signal and source grids hold in their
+        /// dynamic columns, and the session's properties.
         /// </summary>
         public void ClearSessionData()
         {
             Tables.ClearAllTables();
+            GetGridView(GridType.SIGNALS).ClearDynamicColumns();
+            GetGridView(GridType.SOURCE).ClearDynamicColumns();
             Session.ClearSessionProperties();
             Session.Filename = Session.NEW_SESSION_NAME;
             SetModifiedSession(false, true);
@@ -300,12 +303,23 @@ namespace TallyConsoleApplication
         /// </summary>
         private void RefreshSessionViews()
         {
+            UpdateTreeListTSINames();
             UpdateTreeListAllPortNames();
             UpdateTreeListInterfaceDeviceNames();
+            UpdateTreeListGPIInputUnits();
             UpdateTreeListGPIOutputNames();
             UpdateTreeListUMDNames();
+            UpdateTreeListSourceNames();
+            UpdateTreeListSignalNames();
+            UpdateTreeListDestinationNames();
+            UpdateTreeListInputDefinitionNames();
+            UpdateTallyAreaTree();
+            UpdateTreeListStatusDeviceExpressions();
+            UpdateTreeListOutputControlExpressions();
+            UpdateTreeListExtendedGlobalExpressions();
             UpdateTreeListMonitorWalls();
             UpdateTreeListRCPLayouts();
+            UpdateTreeListRCPButtonGroups();
             UpdateTreeListRCPMacroDefinitionNames();
             UpdateTreeListTallyMaps();
         }

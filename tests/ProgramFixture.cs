@@ -81,6 +81,53 @@ namespace TallyConsoleApplication.Tests
             Pump(20);
         }
 
+        /// <summary>
+        /// Answers the next modal window (a dialog or a message box) whose title contains the given
+        /// text, while the code under test waits on it: the action runs on that window, e.g.
+        /// ClickButton(dialog, "OK"). Returns a check that tells whether it was answered.
+        /// </summary>
+        public Func<bool> Answer(string titleContains, Action<Form> action)
+        {
+            bool answered = false;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible && f.Text.Contains(titleContains));
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                    answered = true;
+                    action(dialog);
+                }
+            };
+            timer.Start();
+            return () => answered;
+        }
+
+        /// <summary>
+        /// Clicks the button of a window (or of a control in it) with the given text.
+        /// </summary>
+        public static void ClickButton(Control window, string text)
+        {
+            Button button = FindControls<Button>(window).First(b => b.Text.Replace("&", "") == text);
+            button.PerformClick();
+        }
+
+        /// <summary>
+        /// Every control of the given type inside a window.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<T> FindControls<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T)
+                    yield return (T)c;
+                foreach (T inner in FindControls<T>(c))
+                    yield return inner;
+            }
+        }
+
         public void Dispose()
         {
             Form.Dispose();

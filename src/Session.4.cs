@@ -1248,6 +1248,7 @@ namespace TallyConsoleApplication
                     }
                 }
                 AssignSwitcherBuses();
+                ApplyPendingSorts();
                 return ReadStatus.SUCCESS;
             }
             catch (Exception e)

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 
 namespace TallyConsoleApplication
@@ -412,6 +414,56 @@ namespace TallyConsoleApplication
                 de.ReassignParameter(paramName, p, false);
             });
             de.GetDescription();
+        }
+
+        #endregion
+
+        #region Sort state
+
+        /// <summary>
+        /// Sorts every list that the file gave a sort state to, as its grid showed it when the
+        /// file was saved. A sort on a dynamic column is left pending for its grid, which holds
+        /// those values.
+        /// </summary>
+        private static void ApplyPendingSorts()
+        {
+            List<ISortableBindingList> lists = new List<ISortableBindingList>
+            {
+                TSISystemList.tsiSystemList, Tables.umdDeviceList, Tables.interfaceDevice4211List,
+                Tables.interfaceDevice4212List, Tables.interfaceDeviceRCPList, Tables.interfaceDeviceVGPIList,
+                Tables.signalList, Tables.sourceList, Tables.inputDefinitionList, Tables.destList,
+                Tables.legacyTallyAreaList, Tables.multiCRTallyAreaList, Tables.monitorWallList, Tables.RCPLayoutList,
+                Tables.RCPButtonGroupList, Tables.RCPMacroDefinitionList, Tables.UMDControlExp, Tables.GPIControlExp,
+                Tables.LEDControlExp, Tables.outputControlExpList, Tables.globalExpList
+            };
+            foreach (SortableBindingList<PortDevice> ports in PortDeviceList.GetAllLists())
+                lists.Add(ports);
+            foreach (ParallelInterfaceDevice device in Tables.interfaceDevice4211List) lists.Add(device.GPIInputDefTable);
+            foreach (ParallelInterfaceDevice device in Tables.interfaceDevice4212List) lists.Add(device.GPIInputDefTable);
+            foreach (ParallelInterfaceDevice device in Tables.interfaceDeviceRCPList) lists.Add(device.GPIInputDefTable);
+            foreach (ParallelInterfaceDevice device in Tables.interfaceDeviceVGPIList) lists.Add(device.GPIInputDefTable);
+            foreach (GPIOutputUnit unit in Tables.gpiOutList) lists.Add(unit.GPIOutput);
+            foreach (CPanel panel in Tables.controlPanelList) lists.Add(panel.PanelLEDs);
+            foreach (TallyArea area in Tables.legacyTallyAreaList) lists.Add(area._entryTable);
+            foreach (TallyArea area in Tables.multiCRTallyAreaList) lists.Add(area._entryTable);
+            foreach (RCPButtonGroup group in Tables.RCPButtonGroupList) lists.Add(group.MacroDefinitionList);
+            foreach (TallyMap map in Tables.tallyMapList) lists.Add(map.TallyMapInputList);
+            foreach (ExtendedGlobalTable table in Tables.extendedGlobalExpList) lists.Add(table.globalExpressionTableEntries);
+            foreach (TopologyObject device in Tables.switcherRouterDeviceList)
+            {
+                foreach (ResourceDevice rd in device._swrResourceDevices.Concat(device._rtrResourceDevices))
+                {
+                    lists.Add(rd.InputItems);
+                    lists.Add(rd.OutputItems);
+                }
+            }
+            foreach (ISortableBindingList list in lists)
+            {
+                if (list != null)
+                {
+                    list.ApplyPendingSort();
+                }
+            }
         }
 
         #endregion

@@ -988,7 +988,7 @@ namespace TallyConsoleApplication
 						// is the key passed to GetOverrideName.
 						if (expressionType.Length > 13)
 						{
-							return DEObject.GetOverrideName(expressionType.Substring(13));
+							return DEObject.GetOverrideName(tokens[tokenIndex].Substring(13));
 						}
 						return null;
 					}

@@ -18,7 +18,7 @@ namespace TallyConsoleApplication
     ///   refresh callbacks run when names may have changed or rows were deleted;
     /// - the entry of the last row the user deleted, for the RowsRemoved handlers.
     /// </summary>
-    public class DynamicTableGridView : GridView
+    public partial class DynamicTableGridView : GridView
     {
         #region Delegates and nested types
 
@@ -121,6 +121,8 @@ namespace TallyConsoleApplication
             // Rows are added through Insert > Row: Mono's grid fails on its own new-row line and
             // on a row added to a bound list while that line is shown.
             AllowUserToAddRows = false;
+            // Tree nodes dropped on a row fill its control style's parameters.
+            AllowDrop = true;
         }
 
         #endregion
@@ -312,22 +314,26 @@ namespace TallyConsoleApplication
         /// </summary>
         public DynamicColumnInfo AddDynamicColumn(string target)
         {
-            // column indices keep counting and instance IDs follow the highest one of the target,
-            // so names stay unique after columns are removed
-            int colIndex = 0, instanceID = 0;
+            // The columns of one target share its column index and are told apart by their
+            // instance IDs (the header texts look for the next instance of the same index); a new
+            // target takes the next index. Instance IDs follow the highest one of the target, so
+            // names stay unique after columns are removed.
+            int nextIndex = 0, targetIndex = -1, instanceID = 0;
             foreach (DynamicColumnInfo info in dynamicColumnList)
             {
                 int index = 0, instance = 0;
                 string displayName = "";
                 if (Utils.ReadDynamicColumnName(info.Name, DynamicColumnPrefix, ref index, ref instance, ref displayName))
                 {
-                    colIndex = Math.Max(colIndex, index + 1);
+                    nextIndex = Math.Max(nextIndex, index + 1);
                     if (info.Target == target)
                     {
+                        targetIndex = index;
                         instanceID = Math.Max(instanceID, instance + 1);
                     }
                 }
             }
+            int colIndex = targetIndex >= 0 ? targetIndex : nextIndex;
 
             string name = Utils.MakeDynamicColumnName(DynamicColumnPrefix, colIndex, instanceID, target);
             DynamicColumnInfo column = new DynamicColumnInfo(name, target);
@@ -571,7 +577,17 @@ namespace TallyConsoleApplication
                 return;
             }
             _lastRowDeleted = Rows[rowIndex].DataBoundItem;
-            Rows.RemoveAt(rowIndex);
+            // Mono's grid only takes a bound row off the screen: the entry leaves its list (and
+            // the list owner's lookup tables), and the grid follows the list.
+            IList list = DataSource as IList;
+            if (list != null && _lastRowDeleted is TableEntry && list.Contains(_lastRowDeleted))
+            {
+                Tables.RemoveAt(list, list.IndexOf(_lastRowDeleted));
+            }
+            else
+            {
+                Rows.RemoveAt(rowIndex);
+            }
             UpdateTreeLists();
         }
 
@@ -677,6 +693,7 @@ namespace TallyConsoleApplication
             {
                 return;
             }
+            frmTallySystem.SetModifiedSession(true, false);
             if (_cellChangeLogic != null)
             {
                 _cellChangeLogic(this, e.RowIndex);

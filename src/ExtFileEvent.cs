@@ -330,6 +330,9 @@ namespace TallyConsoleApplication
             foreach(threadParameter p in TaskList)
             {
                 Thread th = new Thread(p.Event);
+                // A listener runs until unsubscribed; as a background thread it does not keep the
+                // program alive once the main window has closed.
+                th.IsBackground = true;
 
                 Utils.WriteDebugOutput15("Starting Redis thread for "+p.IpAddress,
                                             (int)frmTallySystem.RedisListenerThreadDebugLevel.State);

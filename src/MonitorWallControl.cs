@@ -632,7 +632,8 @@ namespace TallyConsoleApplication
                 }
                 DragDropObjectType type = NodeName.ConvertToDragDropType(nns.source);
                 object reference = node.Tag;
-                if (reference == null || reference is string)
+                // A signal is dropped as the spec of its name, not as its table row.
+                if (reference == null || reference is string || type == DragDropObjectType.SIGNAL)
                 {
                     reference = frmTallySystem.GenerateTargetObject(nns.destNodeName, type);
                 }

@@ -374,16 +374,10 @@ namespace TallyConsoleApplication {
         }
 
         /// <summary>
-        /// This removes every button assigned to the group, not only this one, which empties the
-        /// whole group.
+        /// Takes this button out of its group; the group's other buttons stay in it.
         /// </summary>
         private void RCPButtonOverlay_RemoveFromGroup_Click(object sender, EventArgs e) {
-            List<RCPButton> lst = (this.RCPButton.Group != null) ? this.RCPButton.Group.GetAssignedButtons() : new List<RCPButton>();
-            // The loop ends only if RemoveFromGroup takes each button out of this same list;
-            // otherwise it would spin on lst[0].
-            while (lst.Count > 0) {
-                (lst[0] as RCPButton).RemoveFromGroup();
-            }
+            this.RCPButton.RemoveFromGroup();
         }
 
         /// <summary>

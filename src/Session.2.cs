@@ -1078,7 +1078,7 @@ namespace TallyConsoleApplication
 
                         writer.WriteStartAttribute("target");               // target="xx">
                         // A parameter with no target object is written with an empty target.
-                        writer.WriteValue(p.objectReference == null ? "" : p.objectReference.ToString());
+                        writer.WriteValue(GetTargetName(p.objectReference));
                         writer.WriteEndAttribute();
 
                         writer.WriteStartAttribute("node_type");            // node_type="xx">

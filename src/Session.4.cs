@@ -493,6 +493,23 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
+        /// The name a saved parameter's target is found by again (GenerateTargetObject): a GPI
+        /// output or panel LED as "unit::name", any other object as its text, none as "".
+        /// </summary>
+        private static string GetTargetName(object target)
+        {
+            if (target is GPIOutput)
+            {
+                return ((GPIOutput)target).GPIOutputUnit.Name + "::" + ((GPIOutput)target).Name;
+            }
+            if (target is CPanelLED)
+            {
+                return ((CPanelLED)target).ControlPanel.Name + "::" + ((CPanelLED)target).Name;
+            }
+            return target == null ? "" : target.ToString();
+        }
+
+        /// <summary>
         /// Writes one descriptive_expression_params element per parameter of the expression, with
         /// parameter_name, target and node_type children, as LoadSessionUMDDescParams reads them.
         /// Wildcard parameters (names starting with "%") are not saved.
@@ -513,7 +530,7 @@ namespace TallyConsoleApplication
                 InputParameter p = (InputParameter)paramEnum.Value;
                 writer.WriteStartElement("descriptive_expression_params");
                 WriteXMLElementSet(writer, "parameter_name", paramEnum.Key.ToString());
-                WriteXMLElementSet(writer, "target", p.objectReference == null ? "" : p.objectReference.ToString());
+                WriteXMLElementSet(writer, "target", GetTargetName(p.objectReference));
                 WriteXMLElementSet(writer, "node_type", p.objectType);
                 writer.WriteEndElement();
             }
@@ -524,10 +541,15 @@ namespace TallyConsoleApplication
         #region Table inserts
 
         /// <summary>
-        /// The key two entries of one table clash on.
+        /// The key two entries of one table clash on. Sources and signals are keyed by a unique
+        /// ID made afresh for each row read, so they clash by name.
         /// </summary>
         private static string GetEntryKey(object entry)
         {
+            if (entry is Source || entry is Interconnect)
+            {
+                return ((TableEntry)entry).Name;
+            }
             if (entry is TableEntry)
             {
                 return ((TableEntry)entry).PrimaryKey;

@@ -507,12 +507,15 @@ namespace TallyConsoleApplication
 
         #region Tally types, sources, input definitions, signals and destinations
 
+        /// <summary>
+        /// Writes the tally types but the predefined ones (PGM, PST), which every session has.
+        /// </summary>
         private void SaveSessionTallyTypes(XmlTextWriter writer)
         {
             writer.WriteStartElement(TALLY_TYPES_TAG);
             foreach (TallyType type in Tables.tallyTypeList.GetUnsortedList())
             {
-                if (IsSaved(type))
+                if (IsSaved(type) && type.Name != Config.DefinedTallyTypePGM && type.Name != Config.DefinedTallyTypePST)
                 {
                     writer.WriteStartElement("tally_type_entry");
                     WriteXMLElementSet(writer, "name", type.Name);

@@ -152,17 +152,17 @@ namespace TallyConsoleApplication
                     {
                         using (FileStream compressedFileStream = new FileStream(compressionPath, FileMode.Create))
                         {
-                            using (GZipStream compressionStream = new GZipStream(compressedFileStream, CompressionMode.Compress))
+                            using (GZipStream compressionStream = new GZipStream(compressedFileStream, CompressionMode.Compress, true))
                             {
                                 fs.CopyTo(compressionStream);
-                                Trace.TraceEvent("Compressed source orig=" + fs.Length.ToString() + " to compressed=" + compressedFileStream.Length.ToString());
-                                // The size check runs before the GZipStream is disposed, so the
-                                // compressed length may not yet include buffered data that is
-                                // flushed on dispose. MaxBackupSize is in KiB. Returning here
-                                // leaves _running true and starts no task.
-                                if(Config.UseMaxBackupSize &&  compressedFileStream.Length > (long)Config.MaxBackupSize * 1024)
-                                    return BackupState.ERROR_EXCEED_MAX_BCKUP_SIZE;
                             }
+                            Trace.TraceEvent("Compressed source orig=" + fs.Length.ToString() + " to compressed=" + compressedFileStream.Length.ToString());
+                            // The size check runs once the GZipStream (which leaves the file
+                            // open) is disposed, so the compressed length includes the data
+                            // flushed on dispose. MaxBackupSize is in KiB. Returning here leaves
+                            // _running true and starts no task.
+                            if(Config.UseMaxBackupSize &&  compressedFileStream.Length > (long)Config.MaxBackupSize * 1024)
+                                return BackupState.ERROR_EXCEED_MAX_BCKUP_SIZE;
                         }
                     }
                     catch (Exception ex)
@@ -349,10 +349,11 @@ namespace TallyConsoleApplication
                             //  Throws exception if not enough free space available 
                             backupState = BackupState.CHECK_DISK_SPACE;
                             // The passed size is ignored; the check recomputes it from the
-                            // listing, and the field is left at -1.
+                            // listing into the field.
                             result = CheckBackupFreeSpace(tsi, _totalBackupFileSize, backupFileList);
 
                             // BACKUP COMPRESSED SESSION FILE
+                            backupState = BackupState.UPLOAD_FILE;
                             FTPUploadCompressedFile(tsi, compressedSessionFile, backupFolderPath, fName, ref location, ref tmpBackupFileList);
 
                             // CREATE METADATA FILE
@@ -501,7 +502,7 @@ namespace TallyConsoleApplication
 
 
         // Get TSI space information  
-        private string CheckBackupFreeSpace(TSISystem tsi, int _totalBackupFileSize, List<FTPFileProperty> fileList)
+        private string CheckBackupFreeSpace(TSISystem tsi, int totalBackupFileSize, List<FTPFileProperty> fileList)
         {
             if(tsi.CurrentFreeSpace != -1 && tsi.CurrentTotalSpace != -1)
                 Trace.TraceEvent("TSI freespace=" + tsi.CurrentFreeSpace.ToString() + "  total=" + tsi.CurrentTotalSpace.ToString());

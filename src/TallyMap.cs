@@ -11,6 +11,19 @@ namespace TallyConsoleApplication
         private TallyMapControl _tallyMapControl;
         private SortableBindingList<TallyMapInput> _tallyMapInputList = new SortableBindingList<TallyMapInput>();
 
+        public TallyMap()
+        {
+            _tallyMapInputList.AddingNew += TallyMapInputList_AddingNew;
+        }
+
+        /// <summary>
+        /// A row added in the map's inputs table belongs to the map.
+        /// </summary>
+        private void TallyMapInputList_AddingNew(object sender, System.ComponentModel.AddingNewEventArgs e)
+        {
+            e.NewObject = new TallyMapInput(this);
+        }
+
         /// <summary>
         /// The map's inputs; their distinct names make the input axis.
         /// </summary>

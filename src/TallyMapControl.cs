@@ -288,7 +288,8 @@ namespace TallyConsoleApplication
             }
             if (_tallyMap != null)
             {
-                g.DrawString(_tallyMap.Name, Font, Brushes.White, 4, 4);
+                // kept to the corner left free by the axes
+                g.DrawString(_tallyMap.Name, Font, Brushes.White, new RectangleF(4, 4, _gridOrigin.X - 8, _gridOrigin.Y - 8));
             }
         }
         #endregion

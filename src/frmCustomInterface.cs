@@ -471,18 +471,24 @@ namespace TallyConsoleApplication
             // so the number in the name is the zero-based page index.
             newTreeView.Name = "page" + _tablePages.ToString() + "Tree";
             newTreeView.ShowPlusMinus = false;
-            // Only the collapse handler is attached to added pages. The ResourceIOTable rule in
-            // page0Tree_AfterCheck applies to the first page only.
+            // The ResourceIOTable rule in page0Tree_AfterCheck applies to the first page only.
             newTreeView.BeforeCollapse += newTreeView_BeforeCollapse;
+            newTreeView.AfterCheck += newTreeView_AfterCheck;
 
             // The count is raised last, after the lookup of pageList[_tablePages - 1] above, so
             // that lookup reads the page that was last before this one.
             _tablePages++;
+            _modified = true;
         }
 
         private void newTreeView_BeforeCollapse(object sender, TreeViewCancelEventArgs e)
         {
             e.Cancel = true;            // just keep the panels always opened!
+        }
+
+        private void newTreeView_AfterCheck(object sender, TreeViewEventArgs e)
+        {
+            _modified = true;
         }
 
         // recursive method to iterate a tree view...
@@ -926,7 +932,7 @@ namespace TallyConsoleApplication
                                 }
                             }
                         }
-                        else if (valueName[0] == "access_page")
+                        else if (valueName[0] == "access_table")
                         {
                             // this is mostly just informational but not strictly illegal anyway
                             if (!string.IsNullOrEmpty(valueName[1]))
@@ -1143,6 +1149,7 @@ namespace TallyConsoleApplication
                 e.Node.Checked = true;
                 MessageBox.Show(e.Node.Text + " is mandatory and must remain checked", "Tally System Console 3", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
+            _modified = true;
         }
 
         private void menuInterfaceTree_AfterCheck(object sender, TreeViewEventArgs e)
@@ -1315,6 +1322,7 @@ namespace TallyConsoleApplication
                     customInterfaceTabControl.Controls.Remove(customInterfaceTabControl.TabPages[index]);
                     pageList.RemoveAt(index - 1);
                     UpdateTableTabNames();     // only happens after removal completion!
+                    _modified = true;
                 }
             }
         }

@@ -1295,10 +1295,13 @@ namespace TallyConsoleApplication
         /// </summary>
         private void frmTSIOpenAsButton_Click(object sender, EventArgs e)
         {
+            // The new name is read first: refilling the file view after the duplicate can select
+            // other files (Mono does so as it clears the nodes), which rewrites the rename box.
+            String newName = frmTSIFileRename_TextBox.Text;
             this.frmTSIDuplicateAsButton_Click(sender, e);
             foreach ( TreeNode node in frmTSIFileView.Nodes)
             {
-                if ( node.Text == frmTSIFileRename_TextBox.Text)
+                if ( node.Text == newName)
                 {
                     this.frmTSIFileView.SelectedNode = node;
                     TSIOpenSettings TSI = SelectedTSI();

@@ -489,7 +489,7 @@ namespace TallyConsoleApplication
             TSIGridView.SetRowOperationCallbackFunctions(TSIGridView_PassiveValidation);
             inputDefnGridView.SetRowOperationCallbackFunctions(InputDefnGridView_PassiveValidation);
             signalGridView.SetRowOperationCallbackFunctions(signalGridView_PassiveValidation);
-            ParallelDeviceGridView.SetRowOperationCallbackFunctions(ParallelDeviceGridView_PassiveValidation);
+            ParallelDeviceGridView.SetRowOperationCallbackFunctions(ParallelDeviceGridView_PassiveValidation, ParallelDeviceGridView_CellChangeLogic);
             monitorWallGridView.SetRowOperationCallbackFunctions(MonitorWallGridView_PassiveValidation);
             GPIInputDefinitionGridView.SetRowOperationCallbackFunctions(GPIInputDefnGridView_PassiveValidation);
             macroEditorGridView.SetRowOperationCallbackFunctions(RCPMacroDefnGridView_PassiveValidation);
@@ -656,8 +656,12 @@ namespace TallyConsoleApplication
                                 continue;
                             }
 
-                            Trace.LogError("Unrecognized switch on the command line: " + item);
-                            continue;
+                            // An absolute path on Linux starts with '/' too: an existing file is a file.
+                            if (!File.Exists(item))
+                            {
+                                Trace.LogError("Unrecognized switch on the command line: " + item);
+                                continue;
+                            }
                         }
                     }
 
@@ -787,6 +791,9 @@ namespace TallyConsoleApplication
             this.GetTallyMapLayoutEditorControlStrip().SetParentMonitorWallControl(tallyMapControl);
 
             ShowBackupSessionToTSIToolStripMenuItem();
+
+            // The custom interface file named on the command line, else the one chosen for start-up.
+            ApplyCustomInterface(String.IsNullOrEmpty(customInterfaceFile) ? Config.CustomInterfaceFile : customInterfaceFile);
         }
 
         #endregion

@@ -146,6 +146,11 @@ namespace TallyConsoleApplication
             sourceGridView.DynamicColumnHeaderText = DynamicColumnHeaderTextIOSpec;
             tallyAreaGridView.DynamicColumnPrefix = "TallyAreaDest";
             tallyAreaGridView.DynamicColumnHeaderText = DynamicColumnHeaderTextTallyArea;
+            tallyAreaGridView.CellValuePushed += tallyAreaGridView_CellValuePushed;
+
+            // Router and switcher inputs and outputs are checked as they change, like the tables
+            // Form1_Load registers.
+            resIOGridView.SetRowOperationCallbackFunctions(ResIOGridView_PassiveValidation);
         }
 
         /// <summary>
@@ -425,7 +430,10 @@ namespace TallyConsoleApplication
         {
             if (selectTree && type != TableType.NONE && type != TableType.UNKNOWN)
             {
-                areaSelectionTab.SelectedIndex = (int)GetTableTreeList(type);
+                // By page: a custom interface may have removed tree tabs before it.
+                TabPage treePage = (TabPage)GetTreeView(GetTableTreeList(type)).Parent;
+                if (areaSelectionTab.TabPages.Contains(treePage))
+                    areaSelectionTab.SelectedTab = treePage;
             }
 
             if (type == TableType.TALLY_MAPS_LAYOUT)
@@ -456,13 +464,88 @@ namespace TallyConsoleApplication
             currentTableType = type;
             currentGridView = grid;
             grid.DataSource = dataSource;
+            if (type == TableType.LEGACY_TALLY_AREAS || type == TableType.MULTI_TALLY_AREAS)
+            {
+                ShowTallyAreaDestinations(dataSource);
+            }
             PortConfigurationPanelShow(type == TableType.ALL_PORTS || type == TableType.SWR_PORTS || type == TableType.RTR_PORTS
                                        || type == TableType.UMD_PORTS || type == TableType.PARALLEL_INTERFACE_PORTS);
 
-            TitleText = String.IsNullOrEmpty(param) ? title : title + " - " + param;
+            // Only a table of one owner names it; other tables ignore the parameter (a function
+            // key bound from a tree header passes the header's text).
+            TitleText = String.IsNullOrEmpty(param) || !TableHasOwner(type) ? title : title + " - " + param;
             ShowTitlePanels();
             resourceTableTab.SelectedIndex = tab;
             ShowGridViewPageStatus(grid.CurrentExclusionPage + 1, grid.ExclusionPageCount, true);
+        }
+
+        /// <summary>
+        /// Puts a tally area's destinations into the tally area grid: one "Destinations (n)"
+        /// column per destination slot of its longest tally type (at least one), and in a tally
+        /// type's row the destination of each slot.
+        /// </summary>
+        private void ShowTallyAreaDestinations(IList entries)
+        {
+            tallyAreaGridView.ClearDynamicColumns();
+            if (entries == null)
+                return;
+            int slots = 1;
+            foreach (TallyAreaEntry entry in entries)
+                slots = Math.Max(slots, entry._destinationList.Count);
+            List<DynamicColumnInfo> columns = new List<DynamicColumnInfo>();
+            for (int i = 0; i < slots; i++)
+                columns.Add(tallyAreaGridView.AddDynamicColumn(""));
+            foreach (TallyAreaEntry entry in entries)
+            {
+                for (int i = 0; i < entry._destinationList.Count; i++)
+                {
+                    if (entry._destinationList[i] != null)
+                        tallyAreaGridView.SetValue(entry.PrimaryKey, columns[i].Name, entry._destinationList[i]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A destination typed into a tally area cell: the cell holds the destination of that name
+        /// (none for an unknown name), which fills the tally type's slot of that column.
+        /// </summary>
+        private void tallyAreaGridView_CellValuePushed(object sender, DataGridViewCellValueEventArgs e)
+        {
+            DynamicColumnInfo column = e.ColumnIndex < 0 ? null : tallyAreaGridView.FindDynamicColumnName(tallyAreaGridView.Columns[e.ColumnIndex].Name);
+            TallyAreaEntry entry = RowObject(tallyAreaGridView, e.RowIndex) as TallyAreaEntry;
+            if (column == null || entry == null)
+                return;
+            Destination dest = e.Value as Destination ?? (e.Value == null ? null : Tables.GetDestinationEntry(e.Value.ToString()));
+            e.Value = dest;
+            int slot = tallyAreaGridView.dynamicColumnList.IndexOf(column);
+            while (entry._destinationList.Count <= slot)
+                entry._destinationList.Add(null);
+            entry._destinationList[slot] = dest;
+            SetModifiedSession(true, false);
+        }
+
+        /// <summary>
+        /// True for the tables that belong to one owner named by NavigateToTable's parameter.
+        /// </summary>
+        private static bool TableHasOwner(TableType type)
+        {
+            switch (type)
+            {
+                case TableType.GPI_INPUT_DEFINITIONS:
+                case TableType.GPI_OUTPUTS:
+                case TableType.LED_OUTPUTS:
+                case TableType.RESOURCE_INPUT_ITEMS:
+                case TableType.RESOURCE_OUTPUT_ITEMS:
+                case TableType.RESOURCE_IO_ITEMS:
+                case TableType.LEGACY_TALLY_AREAS:
+                case TableType.MULTI_TALLY_AREAS:
+                case TableType.RCP_MACROS:
+                case TableType.TALLY_MAP_INPUTS:
+                case TableType.GLOBAL_EXPRESSIONS:
+                    return true;
+                default:
+                    return false;
+            }
         }
 
         /// <summary>
@@ -614,6 +697,20 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
+        /// The expression, GPI/RCP and layout trees drag their items (expressions, interface
+        /// devices, outputs, RCP button groups) to the layout editors, as the display and source
+        /// trees drag theirs; table headers are not dragged.
+        /// </summary>
+        private void layoutItemTree_ItemDrag(object sender, ItemDragEventArgs e)
+        {
+            NodeName.NodeNameStruct nns = NodeName.Read(((TreeNode)e.Item).Name);
+            if (!String.IsNullOrEmpty(nns.destNodeName))
+            {
+                DoDragDrop(((MultiselectTreeView)sender).GetSelectedNodes(), DragDropEffects.Copy);
+            }
+        }
+
+        /// <summary>
         /// Runs an update on the UI thread; the tree callbacks are also called from loaders.
         /// </summary>
         private bool UpdateOnUIThread(MethodInvoker update)
@@ -712,7 +809,7 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Drops the named resource items that are no longer in a resource item table from the
-        /// "Named Inputs" and "Named Outputs" groups of the I/O tree.
+        /// "Named Inputs" or "Named Outputs" group node that lists that table.
         /// </summary>
         private void RemoveNamedIOTreeItemsNotInResourceIOTable(BindingList<ResourceItemIO> items)
         {
@@ -722,11 +819,13 @@ namespace TallyConsoleApplication
             {
                 foreach (TreeNode deviceNode in sourceSignalTree.Nodes[groupName].Nodes)
                 {
+                    ResourceDevice device = ResourceDeviceOfNamedIONode(deviceNode);
+                    if (device == null || (groupName == "Named Inputs Node" ? device.InputItems : device.OutputItems) != items)
+                        continue;
                     for (int i = deviceNode.Nodes.Count - 1; i >= 0; i--)
                     {
                         string itemName = deviceNode.Nodes[i].Text;
-                        if (!items.Any(item => item.Name == itemName) && Tables.GetSwitcherRouterEntry(items) != null
-                            && Tables.GetSwitcherRouterEntry(items) == OwnerOfNamedIONode(deviceNode))
+                        if (!items.Any(item => item.Name == itemName))
                             deviceNode.Nodes.RemoveAt(i);
                     }
                 }
@@ -734,12 +833,11 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// The switcher/router whose items a "Inputs from Device[Level]" node lists.
+        /// The switcher or router level whose items a "Inputs from Device[Level]" node lists.
         /// </summary>
-        private TopologyObject OwnerOfNamedIONode(TreeNode deviceNode)
+        private ResourceDevice ResourceDeviceOfNamedIONode(TreeNode deviceNode)
         {
-            ResourceDevice device = GetResourceDevice(deviceNode.Name.Substring(deviceNode.Name.IndexOf(" from ") + " from ".Length));
-            return device == null ? null : device.Owner;
+            return GetResourceDevice(deviceNode.Name.Substring(deviceNode.Name.IndexOf(" from ") + " from ".Length));
         }
 
         public void UpdateTreeListSourceNames()
@@ -1108,7 +1206,7 @@ namespace TallyConsoleApplication
                 ParallelInterfaceDevice device = unit.Tag as ParallelInterfaceDevice;
                 if (device == null || device.Port == null || device.Port.TSISystem == null)
                     continue;
-                if (device.Port.TSISystem.InterfaceNumber != tsiID.ToString() || device.Port.UniqueIndex != portIdx.ToString())
+                if (device.Port.TSISystem.InterfaceNumber != tsiID.ToString() || device.Port.PrimaryPortIdx != portIdx)
                     continue;
                 foreach (GPIInputDefinition input in device.GPIInputDefTable)
                 {
@@ -1212,7 +1310,7 @@ namespace TallyConsoleApplication
                 case DragDropObjectType.INPUT_DEVICE_DEFINITION:
                     return Tables.GetInputDefinitionEntry(targetName);
                 case DragDropObjectType.SIGNAL:
-                    return Tables.GetSignalEntry(targetName);
+                    return Tables.GetSignalEntry(targetName) == null ? null : new IOSpec(targetName);
                 case DragDropObjectType.RESOURCE_IN_IOSPEC:
                 case DragDropObjectType.RESOURCE_OUT_IOSPEC:
                     return new IOSpec(targetName);
@@ -1281,8 +1379,9 @@ namespace TallyConsoleApplication
         #region Row validation and cell change callbacks
 
         /// <summary>
-        /// Runs a row check and the table's unique check for the row's grid and shows their errors
-        /// on the grid.
+        /// Runs the row check and the table's unique check for the changed row's grid and shows
+        /// their errors on the grid. A change can end a duplicate on another row, so every row's
+        /// old errors are cleared and every row is checked again.
         /// </summary>
         private void PassiveValidate(object sender, int row, Func<IList, int, ValidationResult> rowCheck, Func<IList, ValidationResult> uniqueCheck)
         {
@@ -1290,8 +1389,13 @@ namespace TallyConsoleApplication
             ValidationResult init = InitializePassiveValidation(sender, row, out canValidate);
             if (!canValidate)
                 return;
-            if (rowCheck != null)
-                ShowPassiveResult(init, rowCheck(init.DataSource, row));
+            for (int r = 0; r < init.DataSource.Count; r++)
+            {
+                bool rowCanValidate;
+                InitializePassiveValidation(sender, r, out rowCanValidate);
+                if (rowCanValidate && rowCheck != null)
+                    ShowPassiveResult(init, rowCheck(init.DataSource, r));
+            }
             if (uniqueCheck != null)
                 ShowPassiveResult(init, uniqueCheck(init.DataSource));
         }
@@ -1342,6 +1446,7 @@ namespace TallyConsoleApplication
         private void TallyMapInputsGridView_PassiveValidation(object sender, int row) { PassiveValidate(sender, row, RowNameCheck(tallyMapInputsGridView), SessionValidate_TallyMapInputTable_UniqueCheck); }
         private void TallyAreasListGridView_PassiveValidation(object sender, int row) { PassiveValidate(sender, row, RowNameCheck(tallyAreasListGridView), SessionValidate_TallyAreasListTable_UniqueCheck); }
         private void TallyAreaEntryGridView_PassiveValidation(object sender, int row) { PassiveValidate(sender, row, SessionValidate_TallyAreaEntryTable, SessionValidate_TallyAreaEntryTable_UniqueCheck); }
+        private void ResIOGridView_PassiveValidation(object sender, int row) { PassiveValidate(sender, row, SessionValidate_ResourceIOTable, SessionValidate_ResourceIOTable_UniqueCheck); }
 
         /// <summary>
         /// The layout list grid holds monitor walls, RCP layouts or tally maps; each has its own
@@ -1362,6 +1467,33 @@ namespace TallyConsoleApplication
         /// </summary>
         private void portDeviceGridView_CellChangeLogic(object sender, int row)
         {
+            PortDevice port = RowObject(sender, row) as PortDevice;
+            if (port != null)
+            {
+                // A port made in a port editor is of that editor's kind.
+                if (port.Type == PortDeviceType.NONE)
+                {
+                    switch (currentTableType)
+                    {
+                        case TableType.SWR_PORTS: port.Type = PortDeviceType.SWITCHER; break;
+                        case TableType.RTR_PORTS: port.Type = PortDeviceType.ROUTER; break;
+                        case TableType.UMD_PORTS: port.Type = PortDeviceType.UMD; break;
+                    }
+                }
+                // Its protocol names its definition, as a session's "protocol" entry does.
+                if (!String.IsNullOrEmpty(port.Protocol) && (port.deviceInfo == null || !port.deviceInfo.RelatedProtocolNames.Contains(port.Protocol)))
+                {
+                    port.deviceInfo = GetResourceDeviceLibrary().GetResourceDeviceInfoByAlias(port.Protocol);
+                    if (port.deviceInfo == null)
+                        port.deviceInfo = GetStatusDeviceLibrary().GetStatusDeviceInfoByAlias(port.Protocol);
+                    if (port.deviceInfo != null)
+                    {
+                        if (port.deviceInfo.Type != PortDeviceType.NONE && (port.Type == PortDeviceType.NONE || currentTableType == TableType.PARALLEL_INTERFACE_PORTS))
+                            port.Type = port.deviceInfo.Type;
+                        port.SetDefaultCommParameters(port);
+                    }
+                }
+            }
             LoadPortConfigurationPanel();
         }
 
@@ -1374,29 +1506,86 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// A changed destination is sent to the TSIs.
+        /// A changed destination's raw expression is rebuilt from its style, and it is sent to the
+        /// TSIs.
         /// </summary>
         private void destGridView_CellChangeLogic(object sender, int row)
         {
             Destination dest = RowObject(sender, row) as Destination;
             if (dest != null)
+            {
+                dest.UpdateRawExpression();
                 UpdateTSIConfiguration(dest);
+            }
         }
 
         private void UMDGridView_CellChangeLogic(object sender, int row)
         {
             UMDDevice umd = RowObject(sender, row) as UMDDevice;
             if (umd != null)
+            {
+                umd.UpdateRawExpression();
                 UpdateTSIConfiguration(umd);
+            }
         }
 
+        /// <summary>
+        /// A changed panel LED (a new row belongs to the panel whose table it is in) is linked to
+        /// its panel on an RCP layout, which places the panel if it is on none, and to the button
+        /// at its address; then it is sent to the TSIs.
+        /// </summary>
         private void GPIOutGridView_CellChangeLogic(object sender, int row)
         {
             object output = RowObject(sender, row);
+            if (output is StatusIndicatorOutputs)
+                ((StatusIndicatorOutputs)output).UpdateRawExpression();
             if (output is GPIOutput)
                 UpdateTSIConfiguration((GPIOutput)output);
             else if (output is CPanelLED)
-                UpdateTSIConfiguration((CPanelLED)output);
+            {
+                CPanelLED led = (CPanelLED)output;
+                if (led.ControlPanel == null)
+                {
+                    foreach (CPanel panel in Tables.controlPanelList)
+                    {
+                        if (panel.PanelLEDs == ((DynamicTableGridView)sender).DataSource)
+                            led.ControlPanel = panel;
+                    }
+                }
+                if (led.ControlPanel != null)
+                    led.ApplyPanelAndButtonObjectParameters();
+                UpdateTSIConfiguration(led);
+            }
+        }
+
+        /// <summary>
+        /// A named interface device gets its outputs table, as a loaded one does: a control panel
+        /// (LED outputs) for an RCP device, a GPI output unit for the other GPI interfaces.
+        /// </summary>
+        private void ParallelDeviceGridView_CellChangeLogic(object sender, int row)
+        {
+            ParallelInterfaceDevice device = RowObject(sender, row) as ParallelInterfaceDevice;
+            if (device == null || String.IsNullOrEmpty(device.Name))
+                return;
+            if (device is RCPDevice)
+            {
+                foreach (CPanel panel in Tables.controlPanelList)
+                {
+                    if (panel.ControlPanel == device)
+                        return;
+                }
+                Tables.Add(Tables.controlPanelList, new CPanel((RCPDevice)device));
+            }
+            else if (device.DeviceType != ParallelInterfaceDeviceType.VIRTUAL_GPI)
+            {
+                foreach (GPIOutputUnit unit in Tables.gpiOutList)
+                {
+                    if (unit.InterfaceUnit == device)
+                        return;
+                }
+                Tables.Add(Tables.gpiOutList, new GPIOutputUnit(device));
+            }
+            UpdateTreeListGPIOutputNames();
         }
 
         /// <summary>
@@ -1594,14 +1783,18 @@ namespace TallyConsoleApplication
         private ExtFileEvent extensionFileChangeEvent;
 
         /// <summary>
-        /// Handles the units' Redis notices for this window and session; made on first use.
+        /// Handles the units' Redis notices for this window and session; made on first use, with
+        /// its window handle, so that its notices can be passed to this thread (InvokeRequired).
         /// </summary>
         public ExtFileEvent ExtensionFileChangeEvent
         {
             get
             {
                 if (extensionFileChangeEvent == null)
+                {
                     extensionFileChangeEvent = new ExtFileEvent(this, session);
+                    IntPtr handle = extensionFileChangeEvent.Handle;
+                }
                 return extensionFileChangeEvent;
             }
         }
@@ -1959,6 +2152,8 @@ namespace TallyConsoleApplication
             {
                 dialog.ShowDialog(this);
             }
+            // The file chosen with Use (or emptied with Clear) is the one applied at the next start.
+            new Config.SaveToReg("CustomInterface").Store(Config.CustomInterfaceFile ?? "");
         }
 
         private void configurationToolStripMenuItem_Click(object sender, EventArgs e)

@@ -162,14 +162,16 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Shows, per connected TSI, the heartbeats and console messages received so far.
+        /// Shows, per connected TSI, the heartbeats and console messages received so far and the
+        /// unit's clock as its last YR/TR frames gave it, or that it is not in sync.
         /// </summary>
         private void tmr_UpdateDataComStatusLbl_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             StringBuilder text = new StringBuilder();
             foreach (TSISystem tsi in currentTSIConnections.ToList())
             {
-                text.AppendFormat("{0}: HB {1} RX {2}  ", tsi.Name, tsi.HbDataCount, tsi.RxDataCount);
+                text.AppendFormat("{0}: HB {1} RX {2} {3}  ", tsi.Name, tsi.HbDataCount, tsi.RxDataCount,
+                    tsi.ClockInSync ? tsi.ClockDate.ToString("yyyy-MM-dd") + " " + tsi.ClockTime.GetShortTime() : "clock not in sync");
             }
             string status = text.ToString().TrimEnd();
             if (IsHandleCreated)

@@ -132,11 +132,16 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Empties every session table, the inputs the signal and source grids hold in their
-        /// dynamic columns, and the session's properties.
+        /// dynamic columns, and the session's properties. Every session starts again with the
+        /// predefined tally types (PGM, PST).
         /// </summary>
         public void ClearSessionData()
         {
             Tables.ClearAllTables();
+            foreach (TallyTypePredefStruct predefined in predefinedTallyTypes ?? new TallyTypePredefStruct[0])
+            {
+                Tables.Add(Tables.tallyTypeList, new TallyType(predefined.TallyTypeName));
+            }
             GetGridView(GridType.SIGNALS).ClearDynamicColumns();
             GetGridView(GridType.SOURCE).ClearDynamicColumns();
             Session.ClearSessionProperties();
@@ -259,6 +264,8 @@ namespace TallyConsoleApplication
                     bool merge = openedFile != null;
                     ReadStatus status = (ReadStatus)Invoke(new Func<ReadStatus>(() =>
                         ReadSessionFile(info.FileName, info.ReadOnly, info.MergeType, merge)));
+                    Trace.Write("Command line: " + (merge ? "merged " : "opened ") + info.FileName +
+                        (info.ReadOnly ? " read-only, " : ", ") + info.MergeType + ": " + status);
                     if (status == ReadStatus.CANCELLED)
                     {
                         break;
@@ -320,7 +327,8 @@ namespace TallyConsoleApplication
             UpdateTreeListMonitorWalls();
             UpdateTreeListRCPLayouts();
             UpdateTreeListRCPButtonGroups();
-            UpdateTreeListRCPMacroDefinitionNames();
+            // The group headers under RCP Macros, with each group's macros.
+            UpdateTreeListRCPButtonGroupProperties();
             UpdateTreeListTallyMaps();
         }
 
@@ -643,10 +651,15 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Opens a session file fetched from a TSI (its local copy) as the session of that TSI.
-        /// True when it was loaded.
+        /// True when it was loaded. Safe to call from any thread (a Redis notice opens a unit's new
+        /// current configuration from its listener thread).
         /// </summary>
         public bool InitializeSessionLoad(string sessionFile, string tsiName)
         {
+            if (InvokeRequired)
+            {
+                return (bool)Invoke(new dlgInitializeSessionLoad(InitializeSessionLoad), sessionFile, tsiName);
+            }
             if (!PromptSaveModifiedSession())
             {
                 return false;

@@ -22,13 +22,18 @@ namespace TallyConsoleApplication
         private const string WINDOW_POSITION = "MainWindowPosition";
 
         /// <summary>
-        /// Loads the application settings, the options and the developer flags from the registry.
+        /// Loads the application settings, the options, the developer flags and the units' SSH
+        /// account (SSHUser, SSHPassword) from the registry.
+        /// The backup query of a unit (not a registry setting) is automatic: TCP first, then UDP
+        /// when TCP gets no answer.
         /// </summary>
         private void LoadRegistrySettings()
         {
             Config.LoadAppRegistrySettings();
             Config.LoadConfigRegistrySettings();
             Config.GetDevRegKeys();
+            Config.autoBackupQuery = true;
+            Config.LoadSSHRegistrySettings();
         }
 
         /// <summary>
@@ -55,6 +60,22 @@ namespace TallyConsoleApplication
                 Rectangle r = WindowState == FormWindowState.Normal ? Bounds : RestoreBounds;
                 new Config.SaveToReg(WINDOW_POSITION).Store(string.Format("{0},{1},{2},{3},{4}", r.X, r.Y, r.Width, r.Height, WindowState == FormWindowState.Maximized ? 1 : 0));
             };
+        }
+
+        /// <summary>
+        /// On exit a modified session may be saved first (Cancel keeps the window open); then the
+        /// application settings, with the startup session and the recent files, are saved and the
+        /// temp folder is released.
+        /// </summary>
+        private void frmTallySystem_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (!PromptSaveModifiedSession())
+            {
+                e.Cancel = true;
+                return;
+            }
+            Config.SaveAppRegistrySettings();
+            Config.CloseTempFolder();
         }
         #endregion
 
@@ -102,6 +123,19 @@ namespace TallyConsoleApplication
                     online = PhysicalSessionFile.ValidIPv4String(ip) && ssh.TsiSSHTest(ip, Config.PrecheckTimeout, ts);
                 }
                 tsi.AssumeOnline = online;
+            }
+        }
+        /// <summary>
+        /// File / Open From TSI: the Remote Configuration Manager on the units (live), loading a
+        /// configuration it opens through InitializeSessionLoad; after it closes, a configuration
+        /// made current on opening is completed (frmTSIOpen.frmTSIRestartDownloadedTsi).
+        /// </summary>
+        private void openFromTsiToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (frmTSIOpen dialog = new frmTSIOpen(this, new dlgInitializeSessionLoad(InitializeSessionLoad)))
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    frmTSIOpen.frmTSIRestartDownloadedTsi(this);
             }
         }
         #endregion

@@ -347,10 +347,11 @@ namespace TallyConsoleApplication
             if (pos >= 0)
                 path = wizardHTML.Substring(0, pos);
 
-            HtmlElement el = fm.Document.GetElementById(wizardNavID);
+            // Read from the browser's document, or from the file where Mono's null browser has none.
+            string elInnerHtml = GetWizardElementInnerHtml(fm, wizardHTML, wizardNavID);
             // A nav ID that is missing from the document is never added to history, so Back and
             // Refresh only ever see pages that were found.
-            if (el != null)
+            if (elInnerHtml != null)
             {
                 wizardIDHistory.Add(wh);
 
@@ -563,7 +564,7 @@ namespace TallyConsoleApplication
                     Uri uriPath = new Uri(path);
 
                     // perform parameter substitutions in HTML
-                    string htmlText = el.InnerHtml;
+                    string htmlText = elInnerHtml;
                     // The HTML is loaded through DocumentText with no base address, so relative
                     // image links would not resolve; the marker is rewritten to the file's folder.
                     htmlText = htmlText.Replace(HTML_IMG_SRC_TAG, "/" + uriPath.AbsolutePath + "/");
@@ -701,6 +702,9 @@ namespace TallyConsoleApplication
                 wizardBrowser.Navigated -= new WebBrowserNavigatedEventHandler(this.wb_Navigated);
                 wizardBrowser.Navigated += new WebBrowserNavigatedEventHandler(this.wb_Navigated);
                 wizardBrowser.Navigate("file://" + wizFileInfo.FullName);
+                // Mono's null browser (no engine installed) never raises Navigated.
+                if (!WizardBrowserHasEngine(wizardBrowser))
+                    wb_Navigated(wizardBrowser, new WebBrowserNavigatedEventArgs(new Uri("file://" + wizFileInfo.FullName)));
             }
         }
 
@@ -810,7 +814,8 @@ namespace TallyConsoleApplication
             if (wizardBrowser != null)
             {
                 WizardNavigation.WizardHistory wizHist = (WizardNavigation.WizardHistory)wizardBrowser.Tag;
-                if (wizHist != null)
+                // The history is empty while the page's nav ID was not found in its file.
+                if (wizHist != null && wizardIDHistory.Count > 0)
                 {
                     // The current entry is dropped because navigating re-adds it; the iterator is
                     // stepped back by one so the redisplay shows the same item rather than the

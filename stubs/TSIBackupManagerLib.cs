@@ -1,7 +1,8 @@
 // Stands in for TSIBackupManagerLib, the outside restore library that fetches a session backed up
-// on a unit (TSIBackup: TSIBCKUP/<name>.txt manifest plus <name>_NN.gz chunks, anonymous FTP) and
-// rebuilds the session file. Written from its callers: frmTallySystem's restoreProcess and its
-// FailedFTPDownload, FailedRestore and FinishedRestore events.
+// on a unit (TSIBackup: TSIBCKUP/<name>.txt manifest plus <name>_NN.gz chunks, anonymous FTP),
+// checks each chunk's size and CRC16 against the manifest and rebuilds the session file. Written
+// from its callers: frmTallySystem's restoreProcess and its FailedFTPDownload, FailedRestore and
+// FinishedRestore events.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -74,6 +75,7 @@ namespace TSIBackupManagerLib
         {
             string uri = "ftp://" + ip + "/" + BackupFolder + "/";
             Dictionary<string, string> manifest = new Dictionary<string, string>();
+            List<string[]> parts = new List<string[]>();
             List<byte[]> chunks = new List<byte[]>();
             try
             {
@@ -90,11 +92,8 @@ namespace TSIBackupManagerLib
                 string chunk;
                 for (int i = 1; manifest.TryGetValue("BkpFile" + i, out chunk); i++)
                 {
-                    string[] parts = chunk.Split(',');
-                    byte[] data = Download(uri + parts[0]);
-                    if (parts.Length > 1 && data.Length.ToString() != parts[1])
-                        throw new InvalidDataException(parts[0] + " has the wrong size");
-                    chunks.Add(data);
+                    parts.Add(chunk.Split(','));
+                    chunks.Add(Download(uri + parts[i - 1][0]));
                 }
             }
             catch (WebException ex)
@@ -107,6 +106,13 @@ namespace TSIBackupManagerLib
                 string sessionFile;
                 if (!manifest.TryGetValue("session_filename", out sessionFile) || chunks.Count == 0)
                     throw new InvalidDataException("Backup manifest of " + name + " is incomplete");
+                // Each chunk must have the size and CRC16 the manifest lists for it.
+                for (int i = 0; i < chunks.Count; i++)
+                {
+                    if (parts[i].Length != 3 || chunks[i].Length.ToString() != parts[i][1]
+                        || TallyConsoleApplication.CRC16.Calculate(chunks[i], chunks[i].Length).ToString() != parts[i][2])
+                        throw new InvalidDataException(parts[i][0] + " does not match the backup manifest");
+                }
                 string target = Path.Combine(localFolder, Path.GetFileName(sessionFile));
                 using (MemoryStream compressed = new MemoryStream())
                 {

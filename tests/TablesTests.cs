@@ -47,6 +47,19 @@ namespace TallyConsoleApplication.Tests
         }
 
         [Fact]
+        public void PortMadeInItsEditorTakesTheEditorsKindAndItsProtocolsDefinition()
+        {
+            PortDevice port = program.AddRow<PortDevice>(TableType.UMD_PORTS);
+            program.SetCell(port, "Name", "UMD PORT");
+            program.SetCell(port, "Protocol", "UMD IP");
+
+            Assert.Equal(PortDeviceType.UMD, port.Type);
+            Assert.Equal("GENERIC_UMD_IP", port.GetStatusDeviceInfo().DeviceID);
+            Assert.True(port.PortUsage.UseTCPIP);
+            Assert.Same(port, PortDeviceList.GetPortDevice("UMD PORT", PortDeviceType.UMD));
+        }
+
+        [Fact]
         public void TxiTypeSetsA4212Size()
         {
             PortDevice port = program.AddRow<PortDevice>(TableType.PARALLEL_INTERFACE_PORTS);

@@ -810,14 +810,15 @@ namespace TallyConsoleApplication.SSH_handler
                 {
                     string fn = System.IO.Path.GetFileName(file.FullName);
                     // The name match is exact and case-sensitive. The first match is returned at
-                    // once, before the disconnect below.
+                    // once. Only a connection opened here is closed; a caller's stays open.
                     if (fn == remoteFile)
                     {
                         StatusUpdate(ts, "");
+                        if (c == null) client.Disconnect();
                         return file;
                     }
                 }
-                client.Disconnect();
+                if (c == null) client.Disconnect();
             }
             else
             {

@@ -3,12 +3,14 @@
 // with --redis) and TSCNet on 10015, logs every ETX-framed message it receives, keeps a clock
 // (YR/TR frames about once a second on TSINet, answers to QY/QT, adopts YS/TS), closes a link
 // on ZZREG0.../ZCONSOL0 and, with --status, sends SR/GR live-status frames once a console
-// registers on TSCNet.
+// registers on TSCNet; each line typed on its standard input is sent as a frame on every open
+// TSCNet link. With --backup it answers the backup query (TCP and UDP, on 10021 or --query)
+// about the session backups in that folder (BackupQuery.cs).
 //
-//   mono TsiUnit.exe [--redis] [--log FILE] [--status FILE] [--tsinet PORT] [--tscnet PORT]
+//   mono TsiUnit.exe [--redis] [--log FILE] [--status FILE] [--tsinet PORT] [--tscnet PORT] [--backup DIR] [--query PORT]
 //
 // Log lines: "HH:mm:ss.fff LINK FRAME", control bytes and bytes above 0x7E shown as <HH>.
-// Status file: one frame per line in the same notation (e.g. SR01SN1<00>1<00>CAM1<00>ON AIR<00>);
+// Status file and standard input: one frame per line in the same notation (e.g. SR01SN1<00>1<00>CAM1<00>ON AIR<00>);
 // ETX is added when the line does not end in <03>; empty lines and lines starting with # are skipped.
 using System;
 using System.Collections.Generic;
@@ -29,6 +31,10 @@ namespace TsiUnit
         private static readonly object clockLock = new object();
         private static TextWriter logFile;
         private static List<byte[]> statusFrames = new List<byte[]>();
+        /// <summary>
+        /// The open TSCNet links, each with its write lock, for the frames typed on standard input.
+        /// </summary>
+        private static readonly Dictionary<NetworkStream, object> consoles = new Dictionary<NetworkStream, object>();
 
         // The unit's clock: local time plus an offset set by YS/TS, the date mode, the time
         // control bit field (TS mode) and the frame rate.
@@ -41,6 +47,8 @@ namespace TsiUnit
         {
             bool redis = false;
             int tsiPort = 10014, tscPort = 10015;
+            string backupFolder = null;
+            int queryPort = 10021;
             try
             {
                 for (int i = 0; i < args.Length; i++)
@@ -52,6 +60,8 @@ namespace TsiUnit
                         case "--status": statusFrames = ReadStatusFile(args[++i]); break;
                         case "--tsinet": tsiPort = int.Parse(args[++i]); break;
                         case "--tscnet": tscPort = int.Parse(args[++i]); break;
+                        case "--backup": backupFolder = args[++i]; break;
+                        case "--query": queryPort = int.Parse(args[++i]); break;
                         default: throw new ArgumentException("unknown option " + args[i]);
                     }
                 }
@@ -62,6 +72,13 @@ namespace TsiUnit
                     listeners.Add(Listen(10024, "TSINet"));
                 }
                 listeners.Add(Listen(tscPort, "TSCNet"));
+                if (backupFolder != null)
+                {
+                    BackupQuery.Start(queryPort, backupFolder);
+                }
+                Thread typed = new Thread(SendTypedFrames);
+                typed.IsBackground = true;
+                typed.Start();
                 Console.Error.WriteLine("TSI unit stand-in listening on 127.0.0.1 (TSINet {0}{1}, TSCNet {2})", tsiPort, redis ? " and 10024" : "", tscPort);
                 foreach (Thread t in listeners)
                 {
@@ -92,6 +109,8 @@ namespace TsiUnit
                     serve.Start();
                 }
             });
+            // Background, so that a failed start (a port in use) ends the process.
+            t.IsBackground = true;
             t.Start();
             return t;
         }
@@ -118,6 +137,13 @@ namespace TsiUnit
                 });
                 clock.IsBackground = true;
                 clock.Start();
+            }
+            else
+            {
+                lock (consoles)
+                {
+                    consoles[stream] = writeLock;
+                }
             }
 
             List<byte> frame = new List<byte>();
@@ -168,8 +194,39 @@ namespace TsiUnit
             {
             }
             open = false;
+            lock (consoles)
+            {
+                consoles.Remove(stream);
+            }
             client.Close();
             Console.Error.WriteLine("{0} {1}:{2} closed", Now(), link, port);
+        }
+
+        /// <summary>
+        /// Sends each line typed on standard input as one frame on every open TSCNet link, until
+        /// standard input ends.
+        /// </summary>
+        private static void SendTypedFrames()
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                byte[] frame = ParseFrame(line);
+                if (frame == null)
+                {
+                    continue;
+                }
+                List<KeyValuePair<NetworkStream, object>> links;
+                lock (consoles)
+                {
+                    links = new List<KeyValuePair<NetworkStream, object>>(consoles);
+                }
+                foreach (KeyValuePair<NetworkStream, object> link in links)
+                {
+                    Send(link.Key, link.Value, frame);
+                }
+                Console.Error.WriteLine("{0} typed frame sent on {1} TSCNet link(s)", Now(), links.Count);
+            }
         }
 
         /// <summary>
@@ -348,32 +405,45 @@ namespace TsiUnit
             List<byte[]> frames = new List<byte[]>();
             foreach (string line in File.ReadAllLines(path, Latin1))
             {
-                if (line.Trim().Length == 0 || line.StartsWith("#"))
+                byte[] frame = ParseFrame(line);
+                if (frame != null)
                 {
-                    continue;
+                    frames.Add(frame);
                 }
-                List<byte> bytes = new List<byte>();
-                for (int i = 0; i < line.Length; i++)
-                {
-                    int value;
-                    if (line[i] == '<' && i + 3 < line.Length && line[i + 3] == '>' &&
-                        int.TryParse(line.Substring(i + 1, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
-                    {
-                        bytes.Add((byte)value);
-                        i += 3;
-                    }
-                    else
-                    {
-                        bytes.Add((byte)line[i]);
-                    }
-                }
-                if (bytes[bytes.Count - 1] != ETX)
-                {
-                    bytes.Add(ETX);
-                }
-                frames.Add(bytes.ToArray());
             }
             return frames;
+        }
+
+        /// <summary>
+        /// One line of the status file or standard input as a frame: "<HH>" stands for a byte and
+        /// ETX is added when missing. Null for an empty line or a comment (#).
+        /// </summary>
+        private static byte[] ParseFrame(string line)
+        {
+            if (line.Trim().Length == 0 || line.StartsWith("#"))
+            {
+                return null;
+            }
+            List<byte> bytes = new List<byte>();
+            for (int i = 0; i < line.Length; i++)
+            {
+                int value;
+                if (line[i] == '<' && i + 3 < line.Length && line[i + 3] == '>' &&
+                    int.TryParse(line.Substring(i + 1, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
+                {
+                    bytes.Add((byte)value);
+                    i += 3;
+                }
+                else
+                {
+                    bytes.Add((byte)line[i]);
+                }
+            }
+            if (bytes[bytes.Count - 1] != ETX)
+            {
+                bytes.Add(ETX);
+            }
+            return bytes.ToArray();
         }
         #endregion
     }

@@ -46,8 +46,8 @@ namespace TallyConsoleApplication
         /// Applies a custom interface file: in [menu] a key set to False hides the menu item of
         /// that Name, in [tabs] it removes the tree tab of that Name, and in a table section the
         /// Nth hide_columns line lists the grid columns (by index) that the grid's page N hides.
-        /// Nothing changes for an empty name, a missing file or a file without the header; a file
-        /// that cannot be read is reported.
+        /// Nothing changes for an empty name or a missing file; a file that cannot be read is
+        /// reported.
         /// </summary>
         public void ApplyCustomInterface(string file)
         {
@@ -59,11 +59,6 @@ namespace TallyConsoleApplication
             try
             {
                 string[] lines = File.ReadAllLines(file).Select(l => l.Trim()).ToArray();
-                if (!lines.Contains("[Tally Console Custom Interface]"))
-                {
-                    Trace.LogError("Not a custom interface file: " + file);
-                    return;
-                }
 
                 Dictionary<DynamicTableGridView, List<List<int>>> pages = new Dictionary<DynamicTableGridView, List<List<int>>>();
                 string section = "";

@@ -188,7 +188,7 @@ namespace TallyConsoleApplication.Tests
                 // Router/Switcher IO Names stays checked on page 1, and says so.
                 tabs.SelectedIndex = 1;
                 TreeView page1 = Find<TreeView>(dialog, "page0Tree");
-                Func<bool> told = program.Answer("Tally System Console 3", box => ProgramFixture.ClickButton(box, "OK"));
+                Func<bool> told = program.Answer(box => box != dialog, box => ProgramFixture.ClickButton(box, "OK"));
                 Click(dialog, "All Hidden");
                 Assert.True(told());
                 Assert.True(Node(page1, "ResourceIOTable").Checked);
@@ -233,7 +233,6 @@ namespace TallyConsoleApplication.Tests
             string file = Path.GetTempFileName();
             File.WriteAllLines(file, new string[]
             {
-                "[Tally Console Custom Interface]", "",
                 "[menu]", "validateConfigurationToolStripMenuItem=False", "navigateToLeftControlToolStrip MenuItem=False",
                 "exitToolStripMenuItem=True", "",
                 "[tabs]", "hardwareTabPage=True", "layoutTabPage=False", "",

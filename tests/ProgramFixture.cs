@@ -88,11 +88,19 @@ namespace TallyConsoleApplication.Tests
         /// </summary>
         public Func<bool> Answer(string titleContains, Action<Form> action)
         {
+            return Answer(f => f.Text.Contains(titleContains), action);
+        }
+
+        /// <summary>
+        /// Answers the next modal window that the given test picks out.
+        /// </summary>
+        public Func<bool> Answer(Func<Form, bool> match, Action<Form> action)
+        {
             bool answered = false;
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible && f.Text.Contains(titleContains));
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible && match(f));
                 if (dialog != null)
                 {
                     timer.Stop();

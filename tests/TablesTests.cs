@@ -38,7 +38,9 @@ namespace TallyConsoleApplication.Tests
         public void RenamedRowIsFoundUnderItsNewName()
         {
             Source src = program.AddRow<Source>(TableType.SOURCES);
+            frmTallySystem.SetModifiedSession(false, false);
             program.SetCell(src, "Name", "CAM 1");
+            Assert.True(frmTallySystem.SessionModified);
             Assert.Same(src, Tables.GetSourceEntry("CAM 1"));
 
             program.SetCell(src, "Name", "CAM 2");

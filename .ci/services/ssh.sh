@@ -5,7 +5,7 @@
 # The program logs in as TsiSSH.default_user / default_pw on TsiSSH.default_sshport; those values
 # in the code are left as they are. Instead a local account, tsiunit, owns the unit's folders and
 # may log in with a password from 127.0.0.1 only, and the program's settings SSHUser and
-# SSHPassword (registry values under Software\Image Video\Tally Console 3, read at start) point
+# SSHPassword (registry values under the program's own key, Config.SUBKEY, read at start) point
 # it at that account. The password is made once, kept in /etc/ssh/tsiunit.password (root only)
 # and written to the settings on each run. Idempotent; run as root.
 set -euo pipefail
@@ -60,5 +60,7 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/22) 2>/dev/null; then
 fi
 
 # The program's settings, in Mono's registry (the one the program reads when run as root).
-csharp -e "var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@\"Software\\Image Video\\Tally Console 3\"); k.SetValue(\"SSHUser\", \"$user\"); k.SetValue(\"SSHPassword\", \"$password\"); k.Close();" >/dev/null
+# The key is read from the built program (bin/Debug/net48), so .ci/run builds before this runs.
+exe="$(cd "$(dirname "$0")/../.." && pwd)/bin/Debug/net48/TallyConsoleApplication.exe"
+csharp -e "var key = (string)System.Reflection.Assembly.LoadFrom(@\"$exe\").GetType(\"TallyConsoleApplication.Config\").GetField(\"SUBKEY\").GetValue(null); var k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key); k.SetValue(\"SSHUser\", \"$user\"); k.SetValue(\"SSHPassword\", \"$password\"); k.Close();" >/dev/null
 echo "ssh: sshd on 127.0.0.1:22 (account $user, /home/TSICFG/TC2/; settings SSHUser, SSHPassword)"

@@ -29,7 +29,7 @@ namespace TallyConsoleApplication
 
         private void UpdateDropEffect(DragEventArgs e)
         {
-            bool accepted = GetRowExpression(GetDropRow(e)) != null && GetDragDropObject(e.Data) != null;
+            bool accepted = GetRowExpression(GetDropRow(e)) != null && DragDropObject.FromTreeNodes(e.Data) != null;
             e.Effect = accepted ? DragDropEffects.Copy : DragDropEffects.None;
         }
 
@@ -38,7 +38,7 @@ namespace TallyConsoleApplication
             base.OnDragDrop(e);
             int row = GetDropRow(e);
             DescriptiveExpression de = GetRowExpression(row);
-            DragDropObject dd = GetDragDropObject(e.Data);
+            DragDropObject dd = DragDropObject.FromTreeNodes(e.Data);
             if (de == null || dd == null)
             {
                 return;
@@ -113,55 +113,6 @@ namespace TallyConsoleApplication
                 return ((StatusIndicatorOutputs)item).GetExpressionLevelParameters();
             }
             return null;
-        }
-
-        /// <summary>
-        /// The objects of the dragged tree nodes (MultiselectTreeView.GetSelectedNodes), as the
-        /// layout editors read them: a node's Tag, or else the object its name refers to.
-        /// </summary>
-        private static DragDropObject GetDragDropObject(IDataObject data)
-        {
-            if (data == null)
-            {
-                return null;
-            }
-            object payload = data.GetData(typeof(List<TreeNode>));
-            string[] formats = data.GetFormats();
-            if (payload == null && formats.Length > 0)
-            {
-                payload = data.GetData(formats[0]);
-            }
-            IEnumerable nodes = (payload is TreeNode) ? new object[] { payload } : payload as IEnumerable;
-            if (nodes == null || payload is string)
-            {
-                return null;
-            }
-            DragDropObject dd = new DragDropObject();
-            foreach (object o in nodes)
-            {
-                TreeNode node = o as TreeNode;
-                if (node == null)
-                {
-                    continue;
-                }
-                NodeName.NodeNameStruct nns = NodeName.Read(node.Name);
-                if (string.IsNullOrEmpty(nns.destNodeName))
-                {
-                    continue;
-                }
-                DragDropObjectType type = NodeName.ConvertToDragDropType(nns.source);
-                object reference = node.Tag;
-                // A signal is dropped as the spec of its name, not as its table row.
-                if (reference == null || reference is string || type == DragDropObjectType.SIGNAL)
-                {
-                    reference = frmTallySystem.GenerateTargetObject(nns.destNodeName, type);
-                }
-                if (reference != null)
-                {
-                    dd.AddObjectReference(reference, nns.destNodeName, type);
-                }
-            }
-            return dd.ObjectCount > 0 ? dd : null;
         }
 
         #endregion

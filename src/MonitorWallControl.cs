@@ -605,48 +605,7 @@ namespace TallyConsoleApplication
                 return _dragObject;
             }
             _dragData = data;
-            _dragObject = null;
-            object payload = data.GetData(typeof(List<TreeNode>));
-            string[] formats = data.GetFormats();
-            if (payload == null && formats.Length > 0)
-            {
-                payload = data.GetData(formats[0]);
-            }
-            IEnumerable nodes = (payload is TreeNode) ? new object[] { payload } : payload as IEnumerable;
-            if (nodes == null || payload is string)
-            {
-                return null;
-            }
-            DragDropObject dd = new DragDropObject();
-            foreach (object o in nodes)
-            {
-                TreeNode node = o as TreeNode;
-                if (node == null)
-                {
-                    continue;
-                }
-                NodeName.NodeNameStruct nns = NodeName.Read(node.Name);
-                if (string.IsNullOrEmpty(nns.destNodeName))
-                {
-                    continue;
-                }
-                DragDropObjectType type = NodeName.ConvertToDragDropType(nns.source);
-                object reference = node.Tag;
-                // A signal is dropped as the spec of its name, not as its table row.
-                if (reference == null || reference is string || type == DragDropObjectType.SIGNAL)
-                {
-                    reference = frmTallySystem.GenerateTargetObject(nns.destNodeName, type);
-                }
-                if (type == DragDropObjectType.RCP_DEVICE && !(reference is RCPDevice))
-                {
-                    reference = Tables.GetFirstInterfaceDevice(nns.destNodeName) as RCPDevice;
-                }
-                if (reference != null)
-                {
-                    dd.AddObjectReference(reference, nns.destNodeName, type);
-                }
-            }
-            _dragObject = (dd.ObjectCount > 0) ? dd : null;
+            _dragObject = DragDropObject.FromTreeNodes(data);
             return _dragObject;
         }
 

@@ -92,10 +92,10 @@ namespace TallyConsoleApplication.Tests
             try
             {
                 program.ClickMenu("File", "Connect to TSI System(s)");
-                Assert.True(WaitFor(() => tsi.TSISocket != null && tsi.TSISocket.IsConnected(), 5000), "not connected");
-                WaitFor(() => MenuItem("File", "Update TSI Configuration").Enabled, 2000);
+                Assert.True(ProgramFixture.WaitFor(() => tsi.TSISocket != null && tsi.TSISocket.IsConnected(), 5000), "not connected");
+                ProgramFixture.WaitFor(() => MenuItem("File", "Update TSI Configuration").Enabled, 2000);
                 program.ClickMenu("File", "Update TSI Configuration");
-                Assert.True(WaitFor(() => progress.Contains("Config backup finished"), 20000), string.Join("; ", progress));
+                Assert.True(ProgramFixture.WaitFor(() => progress.Contains("Config backup finished"), 20000), string.Join("; ", progress));
             }
             finally
             {
@@ -114,13 +114,13 @@ namespace TallyConsoleApplication.Tests
             string session = SaveSession("restore.tc2");
             List<string> progress = WatchBackupProgress();
             program.ClickMenu("Tools", "Backup Session to TSI");
-            Assert.True(WaitFor(() => progress.Contains("Config backup finished"), 20000), string.Join("; ", progress));
+            Assert.True(ProgramFixture.WaitFor(() => progress.Contains("Config backup finished"), 20000), string.Join("; ", progress));
             Assert.Contains("restore.txt", List());
 
             string restored = Path.Combine(Config.BackupFilesFolder, "restore.tc2");
             File.Delete(restored);
             program.ClickMenu("File", "Open Backup On TSI");
-            Assert.True(WaitFor(() => Session.Filename == restored, 20000), Session.Filename);
+            Assert.True(ProgramFixture.WaitFor(() => Session.Filename == restored, 20000), Session.Filename);
             Assert.Equal(File.ReadAllBytes(session), File.ReadAllBytes(restored));
             Assert.NotNull(TSISystemList.GetTSISystem(UnitName));
         }
@@ -132,14 +132,14 @@ namespace TallyConsoleApplication.Tests
             SaveSession("state.tc2");
             List<string> progress = WatchBackupProgress();
             program.ClickMenu("Tools", "Backup Session to TSI");
-            Assert.True(WaitFor(() => progress.Contains("Config backup finished"), 20000), string.Join("; ", progress));
+            Assert.True(ProgramFixture.WaitFor(() => progress.Contains("Config backup finished"), 20000), string.Join("; ", progress));
             try
             {
                 program.ClickMenu("File", "Connect to TSI System(s)");
-                Assert.True(WaitFor(() => tsi.TSISocket != null && tsi.TSISocket.IsConnected(), 5000), "not connected");
+                Assert.True(ProgramFixture.WaitFor(() => tsi.TSISocket != null && tsi.TSISocket.IsConnected(), 5000), "not connected");
                 tsi.BackupProtocolUsed = null;
                 program.SetCell(tsi, "Backup", true);
-                Assert.True(WaitFor(() => tsi.BackupProtocolUsed == "TCP/IP", 5000), tsi.BackupProtocolUsed);
+                Assert.True(ProgramFixture.WaitFor(() => tsi.BackupProtocolUsed == "TCP/IP", 5000), tsi.BackupProtocolUsed);
                 Assert.Equal(new List<string> { "state.tc2" }, tsi.ValidatedBackupName);
                 ProgramFixture.Pump(300);
                 ToolStripItem state = StatusItems().First(i => i.Text.StartsWith(UnitName + ": "));
@@ -219,7 +219,7 @@ namespace TallyConsoleApplication.Tests
             {
                 Assert.Equal("Checking freespace on TSI", FailedStep(tsi, file));
                 program.ClickMenu("Tools", "Backup Session to TSI");
-                Assert.True(WaitFor(() => progress.Any(p => p.StartsWith("Config backup failed for ")), 10000), string.Join("; ", progress));
+                Assert.True(ProgramFixture.WaitFor(() => progress.Any(p => p.StartsWith("Config backup failed for ")), 10000), string.Join("; ", progress));
             }
             finally
             {
@@ -246,12 +246,12 @@ namespace TallyConsoleApplication.Tests
             try
             {
                 TSISystem tsi = Unit("127.0.0.2");
-                Assert.True(WaitFor(() => tsi.BackupProtocolUsed == "Fail UDP", 3000), tsi.BackupProtocolUsed);
+                Assert.True(ProgramFixture.WaitFor(() => tsi.BackupProtocolUsed == "Fail UDP", 3000), tsi.BackupProtocolUsed);
 
                 Config.autoBackupQuery = false;
                 Config.UDPBackupQuery = true;
                 tsi = Unit("127.0.0.1");
-                Assert.True(WaitFor(() => tsi.BackupProtocolUsed == "UDP", 3000), tsi.BackupProtocolUsed);
+                Assert.True(ProgramFixture.WaitFor(() => tsi.BackupProtocolUsed == "UDP", 3000), tsi.BackupProtocolUsed);
             }
             finally
             {
@@ -268,7 +268,7 @@ namespace TallyConsoleApplication.Tests
             SaveSession("damaged.tc2");
             List<string> progress = WatchBackupProgress();
             program.ClickMenu("Tools", "Backup Session to TSI");
-            Assert.True(WaitFor(() => progress.Contains("Config backup finished"), 20000), string.Join("; ", progress));
+            Assert.True(ProgramFixture.WaitFor(() => progress.Contains("Config backup finished"), 20000), string.Join("; ", progress));
 
             byte[] chunk = Download(Ftp + "damaged_01.gz");
             chunk[chunk.Length / 2] ^= 0xFF;
@@ -294,7 +294,7 @@ namespace TallyConsoleApplication.Tests
                 box.Close();
             });
             program.ClickMenu("File", "Open Backup On TSI");
-            Assert.True(WaitFor(answered, 20000), "no Restore message");
+            Assert.True(ProgramFixture.WaitFor(answered, 20000), "no Restore message");
             return text;
         }
 
@@ -320,7 +320,7 @@ namespace TallyConsoleApplication.Tests
             program.SetCell(tsi, "Backup", true);
             // The backup query reports the unit's free space, which the backup checks.
             if (ip == "127.0.0.1")
-                WaitFor(() => tsi.CurrentFreeSpace > 0, 5000);
+                ProgramFixture.WaitFor(() => tsi.CurrentFreeSpace > 0, 5000);
             return tsi;
         }
 
@@ -356,7 +356,7 @@ namespace TallyConsoleApplication.Tests
             if (tsi.TSISocket != null && tsi.TSISocket.IsConnected())
             {
                 program.ClickMenu("File", "Connect to TSI System(s)");
-                WaitFor(() => !tsi.TSISocket.IsConnected(), 6000);
+                ProgramFixture.WaitFor(() => !tsi.TSISocket.IsConnected(), 6000);
             }
         }
 
@@ -386,18 +386,6 @@ namespace TallyConsoleApplication.Tests
             ToolStripItem label = StatusItems().First(i => i.Name == "backupProgressLabel");
             label.TextChanged += (sender, e) => texts.Add(label.Text);
             return texts;
-        }
-
-        private static bool WaitFor(Func<bool> condition, int milliseconds)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.ElapsedMilliseconds > milliseconds)
-                    return false;
-                ProgramFixture.Pump(50);
-            }
-            return true;
         }
 
         private static FtpWebRequest Request(string uri, string method)

@@ -38,6 +38,41 @@ namespace TallyConsoleApplication.Tests
         }
 
         /// <summary>
+        /// Pumps the window's messages until the condition holds or the time is up; tells which.
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition, int milliseconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > milliseconds)
+                {
+                    return false;
+                }
+                Pump(50);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Loopback TCP ports that are free now.
+        /// </summary>
+        public static int[] FreePorts(int count)
+        {
+            System.Net.Sockets.TcpListener[] listeners = Enumerable.Range(0, count).Select(i => new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0)).ToArray();
+            foreach (System.Net.Sockets.TcpListener l in listeners)
+            {
+                l.Start();
+            }
+            int[] ports = listeners.Select(l => ((System.Net.IPEndPoint)l.LocalEndpoint).Port).ToArray();
+            foreach (System.Net.Sockets.TcpListener l in listeners)
+            {
+                l.Stop();
+            }
+            return ports;
+        }
+
+        /// <summary>
         /// Clicks a menu item of the main window, given its path of menu texts ("&" ignored).
         /// </summary>
         public void ClickMenu(params string[] path)

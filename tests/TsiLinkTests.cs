@@ -26,7 +26,7 @@ namespace TallyConsoleApplication.Tests
         private readonly Process unit;
         private readonly string log = Path.GetTempFileName();
         private readonly List<TSISystem> units = new List<TSISystem>();
-        private readonly int[] ports = FreePorts(2);
+        private readonly int[] ports = ProgramFixture.FreePorts(2);
 
         public TsiLinkTests(ProgramFixture program)
         {
@@ -82,7 +82,7 @@ namespace TallyConsoleApplication.Tests
                     tsi.Disconnect();
                 }
             }
-            WaitFor(() => form.currentTSIConnections.Count == 0, 8000);
+            ProgramFixture.WaitFor(() => form.currentTSIConnections.Count == 0, 8000);
             if (units.Count > 0)
             {
                 form.NavigateToTable(TableType.TSI_SYSTEMS);
@@ -100,39 +100,6 @@ namespace TallyConsoleApplication.Tests
         }
 
         #region Helpers
-        /// <summary>
-        /// Distinct loopback ports that were free a moment ago.
-        /// </summary>
-        private static int[] FreePorts(int count)
-        {
-            TcpListener[] listeners = new TcpListener[count];
-            for (int i = 0; i < count; i++)
-            {
-                listeners[i] = new TcpListener(System.Net.IPAddress.Loopback, 0);
-                listeners[i].Start();
-            }
-            int[] ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
-            foreach (TcpListener l in listeners)
-            {
-                l.Stop();
-            }
-            return ports;
-        }
-
-        private static bool WaitFor(Func<bool> condition, int milliseconds)
-        {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.ElapsedMilliseconds > milliseconds)
-                {
-                    return false;
-                }
-                ProgramFixture.Pump(50);
-            }
-            return true;
-        }
-
         /// <summary>
         /// The frames the unit got on a link ("TSINet" or "TSCNet"), in the log's notation (control
         /// bytes as &lt;HH&gt;), from the skip-th on.
@@ -182,7 +149,7 @@ namespace TallyConsoleApplication.Tests
         {
             TSISystem tsi = AddUnit(name);
             program.ClickMenu("File", "Connect to TSI System(s)");
-            Assert.True(WaitFor(() => tsi.TSISocket.IsLoggedIn() && tsi.TSCSocket.IsLoggedIn(), 5000), "not logged in");
+            Assert.True(ProgramFixture.WaitFor(() => tsi.TSISocket.IsLoggedIn() && tsi.TSCSocket.IsLoggedIn(), 5000), "not logged in");
             return tsi;
         }
 
@@ -277,26 +244,26 @@ namespace TallyConsoleApplication.Tests
         public void ConnectLogsInKeepsAliveAndDisconnectsFromTheFileMenu()
         {
             TSISystem tsi = ConnectUnit("LINK CONNECT");
-            Assert.True(WaitFor(() => Got("TSINet", "ZZREG13<03>") && Got("TSCNet", "ZCONSOL1<03>"), 3000), "no login frames");
+            Assert.True(ProgramFixture.WaitFor(() => Got("TSINet", "ZZREG13<03>") && Got("TSCNet", "ZCONSOL1<03>"), 3000), "no login frames");
             Assert.True(MenuItem("File", "Connect to TSI System(s)").Checked);
             Assert.Contains("LINK CONNECT (127.0.0.1): ", MenuItem("File", "Connect to TSI System(s)").ToolTipText);
             Assert.True(MenuItem("File", "Update TSI Configuration").Enabled);
             // An idle link is kept alive: a ping on TSINet, the console registration on TSCNet.
-            Assert.True(WaitFor(() => Got("TSINet", "ZPING1<03>") && Frames("TSCNet").Count(f => f == "ZCONSOL1<03>") > 1, 5000), "no keep-alive");
+            Assert.True(ProgramFixture.WaitFor(() => Got("TSINet", "ZPING1<03>") && Frames("TSCNet").Count(f => f == "ZCONSOL1<03>") > 1, 5000), "no keep-alive");
 
             program.ClickMenu("File", "Connect to TSI System(s)");
-            Assert.True(WaitFor(() => form.currentTSIConnections.Count == 0, 8000), "still connected");
+            Assert.True(ProgramFixture.WaitFor(() => form.currentTSIConnections.Count == 0, 8000), "still connected");
             Assert.True(Got("TSINet", "ZZREG03<03>"));
             Assert.True(Got("TSCNet", "ZCONSOL0<03>"));
             Assert.False(tsi.TSISocket.IsConnected());
-            Assert.True(WaitFor(() => !MenuItem("File", "Connect to TSI System(s)").Checked, 1000), "menu still checked");
+            Assert.True(ProgramFixture.WaitFor(() => !MenuItem("File", "Connect to TSI System(s)").Checked, 1000), "menu still checked");
         }
 
         [Fact]
         public void ClockFollowsTheUnitIsQueriedAndSetAndFallsOutOfSyncWhenItStops()
         {
             TSISystem tsi = ConnectUnit("LINK CLOCK");
-            Assert.True(WaitFor(() => tsi.ClockInSync && tsi.ReceivedClockDateFromTSI && tsi.ReceivedClockTimeFromTSI, 3000), "no clock");
+            Assert.True(ProgramFixture.WaitFor(() => tsi.ClockInSync && tsi.ReceivedClockDateFromTSI && tsi.ReceivedClockTimeFromTSI, 3000), "no clock");
             Assert.Equal(DateTime.Today, tsi.ClockDate);
 
             tsi.scheduler.ScheduleQueryTSIDate();
@@ -305,7 +272,7 @@ namespace TallyConsoleApplication.Tests
             // compensate the decode delay, without hold on fault.
             tsi.scheduler.ScheduleSetTSIDate(0, 2031, 2, 3);
             tsi.scheduler.ScheduleSetTSITime(5, 10, 20, 30, 0, 25);
-            Assert.True(WaitFor(() => tsi.ClockDate == new DateTime(2031, 2, 3) && tsi.ClockTime.Hour == 10 && tsi.ClockTime.Minute == 20, 4000),
+            Assert.True(ProgramFixture.WaitFor(() => tsi.ClockDate == new DateTime(2031, 2, 3) && tsi.ClockTime.Hour == 10 && tsi.ClockTime.Minute == 20, 4000),
                 tsi.ClockDate + " " + tsi.ClockTime);
             Assert.True(Got("TSINet", "QY<03>") && Got("TSINet", "QT<03>"));
             Assert.True(Got("TSINet", "YS0203102032<03>"));
@@ -317,13 +284,13 @@ namespace TallyConsoleApplication.Tests
             Assert.True(tsi.TCReferenceGood);
             ToolStripItem status = ProgramFixture.FindControls<StatusStrip>(form).SelectMany(s => s.Items.Cast<ToolStripItem>())
                 .First(i => i.Text != null && i.Text.StartsWith("LINK CLOCK: HB"));
-            Assert.True(WaitFor(() => status.Text.Contains(" 2031-02-03 10:20:"), 2000), status.Text);
+            Assert.True(ProgramFixture.WaitFor(() => status.Text.Contains(" 2031-02-03 10:20:"), 2000), status.Text);
 
             // The unit goes away: the link is dropped at once, the clock 5 s after its last frame.
             unit.Kill();
-            Assert.True(WaitFor(() => !form.currentTSIConnections.Contains(tsi), 3000), "still listed");
+            Assert.True(ProgramFixture.WaitFor(() => !form.currentTSIConnections.Contains(tsi), 3000), "still listed");
             Assert.True(tsi.ClockInSync);
-            Assert.True(WaitFor(() => !tsi.ClockInSync, 6000), "still in sync");
+            Assert.True(ProgramFixture.WaitFor(() => !tsi.ClockInSync, 6000), "still in sync");
             Assert.False(tsi.ReceivedClockTimeFromTSI);
         }
 
@@ -331,14 +298,14 @@ namespace TallyConsoleApplication.Tests
         public void AFailedConnectOnEitherLinkDropsTheUnit()
         {
             TSISystem tsi = AddUnit("LINK FAIL");
-            int closed = FreePorts(1)[0];
+            int closed = ProgramFixture.FreePorts(1)[0];
             foreach (bool tscNetFails in new[] { true, false })
             {
                 Config.TSIConnectPort = tscNetFails ? ports[0] : closed;
                 Config.TSCNetConnectPort = tscNetFails ? closed : ports[1];
                 program.ClickMenu("File", "Connect to TSI System(s)");
-                Assert.True(WaitFor(() => !form.currentTSIConnections.Contains(tsi), 3000), (tscNetFails ? "TSCNet" : "TSINet") + " failure not seen");
-                Assert.True(WaitFor(() => !MenuItem("File", "Connect to TSI System(s)").Checked, 1000), "menu still checked");
+                Assert.True(ProgramFixture.WaitFor(() => !form.currentTSIConnections.Contains(tsi), 3000), (tscNetFails ? "TSCNet" : "TSINet") + " failure not seen");
+                Assert.True(ProgramFixture.WaitFor(() => !MenuItem("File", "Connect to TSI System(s)").Checked, 1000), "menu still checked");
             }
         }
 
@@ -368,17 +335,17 @@ namespace TallyConsoleApplication.Tests
             Type("SR02" + "<00><00>LINK OUT<00>1<00>");
             Type("SR03" + "<00><00>LINK LED<00>CAM 2<00>");
             Type("GR02" + "00031<00>");
-            Assert.True(WaitFor(() => umd.LiveDisplayContent != null && umd.LiveDisplayContent.DisplayText == "ON AIR", 3000), "display");
+            Assert.True(ProgramFixture.WaitFor(() => umd.LiveDisplayContent != null && umd.LiveDisplayContent.DisplayText == "ON AIR", 3000), "display");
             Assert.Equal("ON AIR", tile.GetSectionText(1));
-            Assert.True(WaitFor(() => output.LiveDisplay != null && output.LiveDisplay.IsOn, 3000), "GPI output");
-            Assert.True(WaitFor(() => led.LiveDisplay != null && led.LiveDisplay.IsOn, 3000), "panel LED");
-            Assert.True(WaitFor(() => GpiNode("GPIInNode", "LINK GPI", "LINK IN").BackColor == Color.LightGreen, 3000), "GPI input");
+            Assert.True(ProgramFixture.WaitFor(() => output.LiveDisplay != null && output.LiveDisplay.IsOn, 3000), "GPI output");
+            Assert.True(ProgramFixture.WaitFor(() => led.LiveDisplay != null && led.LiveDisplay.IsOn, 3000), "panel LED");
+            Assert.True(ProgramFixture.WaitFor(() => GpiNode("GPIInNode", "LINK GPI", "LINK IN").BackColor == Color.LightGreen, 3000), "GPI input");
             Assert.Equal(output.DisplayColor, GpiNode("GPIOutNode", "LINK GPI", "LINK OUT").BackColor);
 
             Type("SR02" + "<00><00>LINK OUT<00>0<00>");
             Type("GR02" + "00030<00>");
-            Assert.True(WaitFor(() => !output.LiveDisplay.IsOn, 3000), "GPI output still on");
-            Assert.True(WaitFor(() => GpiNode("GPIInNode", "LINK GPI", "LINK IN").BackColor == Color.Empty, 3000), "GPI input still on");
+            Assert.True(ProgramFixture.WaitFor(() => !output.LiveDisplay.IsOn, 3000), "GPI output still on");
+            Assert.True(ProgramFixture.WaitFor(() => GpiNode("GPIInNode", "LINK GPI", "LINK IN").BackColor == Color.Empty, 3000), "GPI input still on");
         }
 
         [Fact]
@@ -394,13 +361,13 @@ namespace TallyConsoleApplication.Tests
             int skip = Frames("TSINet").Count;
 
             program.ClickMenu("File", "Update TSI Configuration");
-            Assert.True(WaitFor(() => Got("TSINet", "ZCFG:END<03>", skip), 10000), "no end marker");
+            Assert.True(ProgramFixture.WaitFor(() => Got("TSINet", "ZCFG:END<03>", skip), 10000), "no end marker");
             List<string> frames = Frames("TSINet", skip);
             int start = frames.IndexOf("ZCFG:START<03>");
             int display = frames.LastIndexOf("SD0151<00>80010LINK UP UMD<00><03>");
             Assert.True(start >= 0 && start < display && display < frames.IndexOf("ZCFG:END<03>"), string.Join("\n", frames));
-            Assert.True(WaitFor(() => Session.UploadedToTSIToday && Session.LastUploadSuccessful, 2000), "not recorded");
-            Assert.True(WaitFor(() => shown == 1 && !frmTallySystem.progressForm.Visible, 2000), "progress window");
+            Assert.True(ProgramFixture.WaitFor(() => Session.UploadedToTSIToday && Session.LastUploadSuccessful, 2000), "not recorded");
+            Assert.True(ProgramFixture.WaitFor(() => shown == 1 && !frmTallySystem.progressForm.Visible, 2000), "progress window");
         }
 
         [Fact]
@@ -427,7 +394,7 @@ namespace TallyConsoleApplication.Tests
             {
                 program.ClickMenu("File", "Update Selected TSI Configuration");
                 Assert.True(answered());
-                Assert.True(WaitFor(() => Got("TSINet", "SA0151<00>000 0 0 0 <00><03>", skip), 5000), "no display attributes");
+                Assert.True(ProgramFixture.WaitFor(() => Got("TSINet", "SA0151<00>000 0 0 0 <00><03>", skip), 5000), "no display attributes");
                 ProgramFixture.Pump(300);
             }
             finally
@@ -447,7 +414,7 @@ namespace TallyConsoleApplication.Tests
             UMDDevice umd = Display(tsi, "LINK EDIT UMD");
             int skip = Frames("TSINet").Count;
             program.SetCell(umd, "SerialID", "7");
-            Assert.True(WaitFor(() => Got("TSINet", "SD0171<00>80010LINK EDIT UMD<00><03>", skip) && Got("TSINet", "SC0171<00><00>00000000<03>", skip), 3000), "display");
+            Assert.True(ProgramFixture.WaitFor(() => Got("TSINet", "SD0171<00>80010LINK EDIT UMD<00><03>", skip) && Got("TSINet", "SC0171<00><00>00000000<03>", skip), 3000), "display");
 
             ControlExpression style = program.AddRow<ControlExpression>(TableType.CROSSPOINT_EXPRESSIONS);
             program.SetCell(style, "Name", "LINKXP");
@@ -458,14 +425,14 @@ namespace TallyConsoleApplication.Tests
             program.SetCell(dest, "AvailableDeviceIO", "OUT 7");
             skip = Frames("TSINet").Count;
             program.SetCell(dest, "ControlStyleName", "LINKXP");
-            Assert.True(WaitFor(() => Frames("TSINet", skip).Any(f => f.StartsWith("OCRTR<00>OUT 7[2]<00>")), 3000), "destination");
+            Assert.True(ProgramFixture.WaitFor(() => Frames("TSINet", skip).Any(f => f.StartsWith("OCRTR<00>OUT 7[2]<00>")), 3000), "destination");
 
             GpiDevice(tsi, "LINK EDIT GPI");
             GPIOutput output = program.AddRow<GPIOutput>(TableType.GPI_OUTPUTS, "LINK EDIT GPI");
             program.SetCell(output, "Name", "LINK EDIT OUT");
             skip = Frames("TSINet").Count;
             program.SetCell(output, "Address", "4");
-            Assert.True(WaitFor(() => Frames("TSINet", skip).Any(f => f.StartsWith("SD02") && f.Contains("LINK EDIT OUT")), 3000), "GPI output");
+            Assert.True(ProgramFixture.WaitFor(() => Frames("TSINet", skip).Any(f => f.StartsWith("SD02") && f.Contains("LINK EDIT OUT")), 3000), "GPI output");
 
             RCPDevice rcp = Rcp(tsi, "LINK EDIT RCP");
             CPanelLED led = program.AddRow<CPanelLED>(TableType.LED_OUTPUTS, "LINK EDIT RCP");
@@ -473,13 +440,13 @@ namespace TallyConsoleApplication.Tests
             program.SetCell(led, "Size", "1");
             skip = Frames("TSINet").Count;
             program.SetCell(led, "Address", "2");
-            Assert.True(WaitFor(() => Got("TSINet", "SD03002<00>70001LINK EDIT LED<00><03>", skip), 3000), string.Join("\n", Frames("TSINet", skip)));
+            Assert.True(ProgramFixture.WaitFor(() => Got("TSINet", "SD03002<00>70001LINK EDIT LED<00><03>", skip), 3000), string.Join("\n", Frames("TSINet", skip)));
 
             // What the RCP layout editor sends for a button's new LED and for a panel taken off.
             skip = Frames("TSINet").Count;
             form.UpdateTSIConfiguration(new frmTallySystem.UpdateStatusOutputControlWrapper { device = rcp, statusOutput = led });
             form.RemoveTSIConfiguration(led);
-            Assert.True(WaitFor(() => Got("TSINet", "SD03002<00>70000LINK EDIT LED<00><03>", skip), 3000), string.Join("\n", Frames("TSINet", skip)));
+            Assert.True(ProgramFixture.WaitFor(() => Got("TSINet", "SD03002<00>70000LINK EDIT LED<00><03>", skip), 3000), string.Join("\n", Frames("TSINet", skip)));
             Assert.StartsWith("SC03002<00>", Frames("TSINet", skip)[0]);
         }
 
@@ -488,7 +455,7 @@ namespace TallyConsoleApplication.Tests
         {
             TSISystem tsi = ConnectUnit("LINK IP");
             tsi.scheduler.ScheduleUpdateTCPIPDefinition(1, new IPAddress("127.0.0.2"), new IPAddress("127.0.0.1"));
-            Assert.True(WaitFor(() => Got("TSINet", "DI07F0000017F000002<03>"), 3000), string.Join("\n", Frames("TSINet")));
+            Assert.True(ProgramFixture.WaitFor(() => Got("TSINet", "DI07F0000017F000002<03>"), 3000), string.Join("\n", Frames("TSINet")));
         }
 
         [Fact]
@@ -508,7 +475,7 @@ namespace TallyConsoleApplication.Tests
             });
             program.ClickMenu("Tools", "UMD Direct Entry");
             Assert.True(answered());
-            Assert.True(WaitFor(() => Got("TSINet", "XD0151<00><00><00><03>", skip), 3000), string.Join("\n", Frames("TSINet", skip)));
+            Assert.True(ProgramFixture.WaitFor(() => Got("TSINet", "XD0151<00><00><00><03>", skip), 3000), string.Join("\n", Frames("TSINet", skip)));
             Assert.Equal(new[] { "XD0151<00>.<00><03>", "XD0151<00>A<00><03>", "XD0151<00><1B><1B><1B><1B><1B><1B><1B><1B><1B><1B>%D%2X<00><03>", "XD0151<00><00><00><03>" },
                 Frames("TSINet", skip).Where(f => f.StartsWith("XD")));
         }

@@ -12,7 +12,6 @@ namespace TallyConsoleApplication
     {
         #region Fields
 
-        private readonly List<T> _allItems = new List<T>();
         private Predicate<T> _filter;
 
         #endregion
@@ -45,12 +44,7 @@ namespace TallyConsoleApplication
         /// </summary>
         public List<T> GetUnfilteredList()
         {
-            return new List<T>(_allItems);
-        }
-
-        public override IEnumerable<T> GetUnsortedList()
-        {
-            return GetUnfilteredList();
+            return new List<T>(_unsortedList);
         }
 
         /// <summary>
@@ -64,7 +58,7 @@ namespace TallyConsoleApplication
             try
             {
                 base.ClearItems();
-                foreach (T item in _allItems)
+                foreach (T item in _unsortedList)
                 {
                     if (_filter == null || _filter(item))
                     {
@@ -85,55 +79,6 @@ namespace TallyConsoleApplication
             else
             {
                 ResetBindings();
-            }
-        }
-
-        #endregion
-
-        #region List changes
-
-        protected override void InsertItem(int index, T item)
-        {
-            base.InsertItem(index, item);
-            if (!_reordering)
-            {
-                _allItems.Add(item);
-            }
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            T item = this[index];
-            base.RemoveItem(index);
-            if (!_reordering)
-            {
-                _allItems.Remove(item);
-            }
-        }
-
-        protected override void SetItem(int index, T item)
-        {
-            T old = this[index];
-            base.SetItem(index, item);
-            if (!_reordering)
-            {
-                int i = _allItems.IndexOf(old);
-                if (i >= 0)
-                {
-                    _allItems[i] = item;
-                }
-            }
-        }
-
-        /// <summary>
-        /// Clearing the table removes the hidden rows too.
-        /// </summary>
-        protected override void ClearItems()
-        {
-            base.ClearItems();
-            if (!_reordering)
-            {
-                _allItems.Clear();
             }
         }
 

@@ -142,6 +142,27 @@ namespace TallyConsoleApplication
             }
         }
 
+        /// <summary>
+        /// Sets a raw expression to this style's expression with the objects bound to its
+        /// parameters, or clears it when there is no style.
+        /// </summary>
+        public void BuildRawExpression(DescriptiveExpression rawExpression)
+        {
+            ControlExpression style = GetControlExpressionObject();
+            if (style == null)
+            {
+                rawExpression.SetExpression(null);
+                return;
+            }
+            rawExpression.SetExpression(style.Expression);
+            foreach (ParameterStructure ps in GetExpressionLevelParameters().GetParameterList())
+            {
+                rawExpression.ReassignParameter(ps.ParameterName, ps.GetAssociatedInputParameter(), false);
+            }
+            // A copy, so later edits of the raw expression leave the style's parameters alone.
+            rawExpression.SetParameterHashTable((Hashtable)GetExpressionLevelParameters().GetParameterHashTable().Clone());
+        }
+
         public DescriptiveExpression GetExpressionLevelParameters()
         {
             return _expressionLevel;

@@ -12,7 +12,10 @@ namespace TallyConsoleApplication
     {
         #region Fields
 
-        private readonly List<T> _unsortedList = new List<T>();
+        /// <summary>
+        /// Every row in the order it was added, whatever the sort (or filter) shows.
+        /// </summary>
+        protected readonly List<T> _unsortedList = new List<T>();
         private bool _isSorted;
         private ListSortDirection _sortDirection = ListSortDirection.Ascending;
         private PropertyDescriptor _sortProperty;

@@ -226,20 +226,7 @@ namespace TallyConsoleApplication
         {
             if (string.IsNullOrEmpty(UserDefinedRawControl))
             {
-                if (monitorControl.GetControlExpressionObject() != null)
-                {
-                    _rawExpression.SetExpression(monitorControl.GetControlExpressionObject().Expression);
-                    foreach (ParameterStructure ps in monitorControl.GetExpressionLevelParameters().GetParameterList())
-                    {
-                        _rawExpression.ReassignParameter(ps.ParameterName, ps.GetAssociatedInputParameter(), false);
-                    }
-                    Hashtable ht = (Hashtable)monitorControl.GetExpressionLevelParameters().GetParameterHashTable().Clone();
-                    _rawExpression.SetParameterHashTable(ht);
-                }
-                else
-                {
-                    _rawExpression.SetExpression(null);
-                }
+                monitorControl.BuildRawExpression(_rawExpression);
             }
         }
 

@@ -30,9 +30,11 @@ namespace TallyConsoleApplication
 						// deleted is cleared, not another one with the same name.
 						if(Tables.switcherRouterDeviceList[i].DefaultProgramBusDestination == dest) {
 							Tables.switcherRouterDeviceList[i].DefaultProgramBusDestination = null;
+							Tables.switcherRouterDeviceList[i].ProgramBusName = null;
 						}
 						if(Tables.switcherRouterDeviceList[i].DefaultPresetBusDestination == dest) {
 							Tables.switcherRouterDeviceList[i].DefaultPresetBusDestination = null;
+							Tables.switcherRouterDeviceList[i].PresetBusName = null;
 						}
 					}
 				}

@@ -272,7 +272,7 @@ namespace TallyConsoleApplication
                     }
                     if (status == ReadStatus.SUCCESS && openedFile == null)
                     {
-                        openedFile = info.FileName;
+                        openedFile = Path.GetFullPath(info.FileName);
                     }
                 }
                 Invoke(new Action(() =>

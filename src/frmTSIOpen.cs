@@ -653,6 +653,7 @@ namespace TallyConsoleApplication
                 // non-empty.
                 changed = TSI.SelectedConfig[0] != frmTSIFileView.SelectedNode.Text;
                 TSI.SelectedConfig[0] = Utils.GetQuotedName(frmTSIFileView.SelectedNode.Text);
+                TSIOpenSettings.StoreTSISettings(frmTallySystem.TsiSettingsList);
                 Utils.WriteDebugOutput08(Utils.__FUNCTION__("SetCurrentConfig") + " " + Utils.__LINE__(807) + " changed=" + changed.ToString(), true);
             }
             else

@@ -224,6 +224,7 @@ namespace TallyConsoleApplication
                 }
             }
 
+            ClearFailedStatusFromBackupStatusToolbar();
             foreach (TSISystem tsi in targets)
             {
                 // The Schedule* methods test the groups while queuing, so the filter is lifted

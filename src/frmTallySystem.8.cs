@@ -207,6 +207,7 @@ namespace TallyConsoleApplication
             List<TSISystem> units = GetActiveTSIs();
             if (units == null || !PromptSaveModifiedSession())
                 return;
+            ClearFailedStatusFromBackupStatusToolbar();
             foreach (TSISystem tsi in units)
             {
                 if (tsi.BackupProcess != null && tsi.BackupProcess.IsBackupRunning())
@@ -257,6 +258,19 @@ namespace TallyConsoleApplication
             return units;
         }
 
+        /// <summary>
+        /// A round of backups (an upload or Backup Session to TSI) starts with no failure shown.
+        /// </summary>
+        private void ClearFailedStatusFromBackupStatusToolbar()
+        {
+            lock (updateBackupStatusBarLock)
+            {
+                backupStatusBarItemCount = 0;
+                backupProgressLabel.Image = null;
+                backupProgressLabel.Text = "";
+            }
+        }
+
         private void SetBackupStatus(string text)
         {
             if (InvokeRequired)
@@ -265,7 +279,11 @@ namespace TallyConsoleApplication
                     BeginInvoke(new Action<string>(SetBackupStatus), text);
                 return;
             }
-            backupProgressLabel.Text = text;
+            // A failure shown stays until the next round of backups starts.
+            if (backupStatusBarItemCount == 0)
+            {
+                backupProgressLabel.Text = text;
+            }
         }
         #endregion
 

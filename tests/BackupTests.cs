@@ -76,8 +76,7 @@ namespace TallyConsoleApplication.Tests
         /// </summary>
         public void Dispose()
         {
-            TSISystem tsi = TSISystemList.GetTSISystem(UnitName);
-            if (tsi != null)
+            foreach (TSISystem tsi in TSISystemList.tsiSystemList.Cast<TSISystem>().Where(t => t.Name.StartsWith(UnitName)))
                 tsi.Active = false;
         }
 
@@ -236,6 +235,24 @@ namespace TallyConsoleApplication.Tests
             {
                 Request(Ftp + "blocked_01.gz", WebRequestMethods.Ftp.RemoveDirectory).GetResponse().Close();
             }
+        }
+
+        [Fact]
+        public void AFailedUnitStaysShownAfterTheOtherUnitsBackupEnds()
+        {
+            TSISystem alpha = Unit("127.0.0.1");
+            TSISystem beta = program.AddRow<TSISystem>(TableType.TSI_SYSTEMS);
+            program.SetCell(beta, "Name", UnitName + " 2");
+            program.SetCell(beta, "IPAddress", "127.0.0.2");
+            program.SetCell(beta, "Active", true);
+            program.SetCell(beta, "Backup", true);
+            SaveSession("twounits.tc2");
+            List<string> progress = WatchBackupProgress();
+            program.ClickMenu("Tools", "Backup Session to TSI");
+            Assert.True(ProgramFixture.WaitFor(() => !alpha.BackupProcess.IsBackupRunning() && !beta.BackupProcess.IsBackupRunning(), 20000));
+            ProgramFixture.Pump(200);
+            Assert.Contains("twounits.txt", List());
+            Assert.Equal("Config backup failed for 1 TSI(s)...", StatusItems().First(i => i.Name == "backupProgressLabel").Text);
         }
 
         [Fact]

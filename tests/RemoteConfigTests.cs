@@ -76,7 +76,7 @@ namespace TallyConsoleApplication.Tests
         }
 
         [Fact]
-        public void MakeCurrentWritesTheRootFileOnTheUnit()
+        public void MakeCurrentWritesTheRootFileOnTheUnitAndIsKeptOnReopen()
         {
             PutOnUnit(prefix + "m.tc2", "x");
             Config.TSIRebootOnCurrentUpload = true;
@@ -87,6 +87,17 @@ namespace TallyConsoleApplication.Tests
                 ProgramFixture.ClickButton(dlg, "Make Current");
             });
             Assert.Equal(":reboot\n" + prefix + "m.tc2\n", File.ReadAllText(UnitDir + TsiSSH.default_tsiroot_file));
+
+            System.Drawing.Color current = System.Drawing.Color.Empty;
+            bool download = false;
+            RunManager(program, dlg =>
+            {
+                SelectUnit(dlg, UnitName);
+                current = Tree(dlg, "frmTSIFileView").Nodes.Cast<TreeNode>().Single(n => n.Text == prefix + "m.tc2").BackColor;
+                download = Find<Button>(dlg, "frmTsiLoadDownload_Button").Enabled;
+            });
+            Assert.Equal(System.Drawing.Color.Yellow, current);
+            Assert.True(download);
         }
 
         [Fact]

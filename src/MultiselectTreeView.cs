@@ -74,6 +74,9 @@ namespace TallyConsoleApplication
             else if (node != null && e.Button == MouseButtons.Left)
             {
                 _selectedNodes.Clear();
+                // Mono selects a node only when the button is released; a header dragged at once
+                // (a tally area) is the node pressed, not the one selected before
+                SelectedNode = node;
                 Invalidate();
             }
             base.OnMouseDown(e);

@@ -460,6 +460,7 @@ namespace TallyConsoleApplication
                                                                                                        , UpdateTreeListDestinationNames });
             inputDefnGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListInputDefinitionNames });
             destGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListDestinationNames });
+            tallyAreasListGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTallyAreaTree });
             signalGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListSignalNames });
             ParallelDeviceGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListInterfaceDeviceNames });
             UMDGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListUMDNames });

@@ -83,7 +83,13 @@ namespace Glass
             }
             if (!string.IsNullOrEmpty(Text))
             {
-                TextRenderer.DrawText(g, Text, Font, r, Enabled ? ForeColor : SystemColors.GrayText,
+                // a label too close to the fill (silver on dark grey) is drawn black or white
+                Color text = Enabled ? ForeColor : SystemColors.GrayText;
+                if (System.Math.Abs(text.GetBrightness() - BackColor.GetBrightness()) < 0.3f)
+                {
+                    text = BackColor.GetBrightness() > 0.5f ? Color.Black : Color.White;
+                }
+                TextRenderer.DrawText(g, Text, Font, r, text,
                     TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
             }
             if (Focused && ShowFocusCues)

@@ -77,6 +77,18 @@ namespace TallyConsoleApplication.Tests
         }
 
         [Fact]
+        public void TallyAreaDraggedStraightFromThePlantLayoutTreeFillsItsParameter()
+        {
+            AddCrosspointStyle("XP AREA", "<cam,S> AND <area,TA>", "<cam,S> in <area.name,TA>");
+            AddRow<TallyArea>(TableType.SINGLE_CR_TALLY_AREA_LIST, "STUDIO B");
+            Destination dest = AddRow<Destination>(TableType.DESTINATIONS, "MON T1");
+            program.SetCell(dest, "ControlStyleName", "XP AREA");
+
+            Assert.Equal(DragDropEffects.Copy, DropOnRow(dest, TreeNodeOf(NodeName.TALLY_AREA_NODE, "STUDIO B", NodeName.LAYOUT_TYPE)));
+            Assert.Equal("[ ] in STUDIO B", DescriptionCell(dest));
+        }
+
+        [Fact]
         public void ReassignmentMovesPrioritiesAsTheCodeIntends()
         {
             // the destination binds %THIS with the three-argument ReassignParameter: a new
@@ -212,24 +224,28 @@ namespace TallyConsoleApplication.Tests
         }
 
         /// <summary>
-        /// The item node of the source/signal/destination tree for a row.
+        /// The node of a row in the source/signal/destination tree (or in the given tree type).
         /// </summary>
-        private TreeNode TreeNodeOf(string nodeType, string name)
+        private TreeNode TreeNodeOf(string nodeType, string name, string treeType = NodeName.SIGNALSRC_TYPE)
         {
-            string key = NodeName.Generate(NodeName.SIGNALSRC_TYPE, nodeType, name);
+            string key = NodeName.Generate(treeType, nodeType, name);
             return ProgramFixture.FindControls<MultiselectTreeView>(form).SelectMany(t => t.Nodes.Find(key, true)).First();
         }
 
         /// <summary>
-        /// Drags a tree node as the tree's ItemDrag handler does (the tree's selected nodes) over
-        /// the grid row of an entry and drops it there if the grid takes it; returns the effect the
-        /// grid offered.
+        /// Presses the mouse on a tree node (on its own tab) and drags it as the tree's ItemDrag
+        /// handler does (the tree's selected nodes) over the grid row of an entry and drops it
+        /// there if the grid takes it; returns the effect the grid offered.
         /// </summary>
         private DragDropEffects DropOnRow(object entry, TreeNode node)
         {
             MultiselectTreeView tree = (MultiselectTreeView)node.TreeView;
-            tree.ClearSelectedNodes();
-            tree.SelectedNode = node;
+            ((TabControl)tree.Parent.Parent).SelectedTab = (TabPage)tree.Parent;
+            node.EnsureVisible();
+            ProgramFixture.Pump(20);
+            Rectangle b = node.Bounds;
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 1, b.X + 4, b.Y + b.Height / 2, 0) });
             DataGridView grid = GridOf(entry);
             int row = ((IList)grid.DataSource).IndexOf(entry);
             grid.FirstDisplayedScrollingRowIndex = row;

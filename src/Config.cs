@@ -137,6 +137,9 @@ namespace TallyConsoleApplication
         private const string UPLOAD_ON_EXIT = "UploadOnExit";
         private const string UPLOAD_ON_FILE_SAVE = "UploadOnFileSave";
         private const string UPLOAD_ON_CONFIG_SEND = "UploadOnConfigSend";
+        private const string UPLOAD_DESTINATION_DEF = "UploadDestinationDef";
+        private const string UPLOAD_INPUT_NAMES = "UploadInputNames";
+        private const string UPLOAD_OUTPUT_NAMES = "UploadOutputNames";
         private const string ALLOW_REDIS_CONTINUE_COMMAND = "AllowRedisContinueCommand";
         private const string PUBLISH_LOADONSAVE_ON_CONFIG_SEND = "PublishLoadOnSaveOnConfigSend";
         private const string PROMPT_ON_TSI_REBOOT = "PromptOnTsiReboot";
@@ -818,6 +821,9 @@ namespace TallyConsoleApplication
                 Load<bool>(key, TSI_REBOOT_ON_CURRENT_UPLOAD, ref TSIRebootOnCurrentUpload, true, Convert.ToBoolean);
                 Load<bool>(key, UPLOAD_ONLY_ON_CHANGE, ref UploadTc2FileOnlyOnChange, true, Convert.ToBoolean);
                 Load<bool>(key, UPLOAD_ON_CONFIG_SEND, ref UploadTc2FileOnConfigSend, true, Convert.ToBoolean);
+                Load<bool>(key, UPLOAD_DESTINATION_DEF, ref uploadDestinationDef, false, Convert.ToBoolean);
+                Load<bool>(key, UPLOAD_INPUT_NAMES, ref uploadInputNames, false, Convert.ToBoolean);
+                Load<bool>(key, UPLOAD_OUTPUT_NAMES, ref uploadOutputNames, false, Convert.ToBoolean);
                 Load<bool>(key, ALLOW_REDIS_CONTINUE_COMMAND, ref AllowRedisContinueCommand, false, Convert.ToBoolean);  
                 Load<bool>(key, PUBLISH_LOADONSAVE_ON_CONFIG_SEND, ref PublishLoadOnSaveOnConfigSend, true, Convert.ToBoolean);
                 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using TallyConsoleApplication.Communication;
@@ -10,10 +11,13 @@ namespace TallyConsoleApplication
     /// Progress window of a TSI configuration upload (frmTallySystem.progressForm). The
     /// scheduler opens and closes it in queue order from its own thread, so both calls are
     /// passed to the UI thread. While shown it polls the sender of every connected TSI for its
-    /// stage and percentage; Cancel drops what is still queued.
+    /// stage and percentage; a close waits until every sender has sent what it was given, and
+    /// Cancel drops what is still queued.
     /// </summary>
     public partial class frmTSIProgress : Form
     {
+        private bool closeWhenSent;
+
         public frmTSIProgress()
         {
             InitializeComponent();
@@ -28,6 +32,7 @@ namespace TallyConsoleApplication
                 owner.BeginInvoke(new MethodInvoker(ShowProgressForm));
                 return;
             }
+            closeWhenSent = false;
             UpdateProgress();
             updateTimer.Start();
             if (!Visible)
@@ -44,8 +49,7 @@ namespace TallyConsoleApplication
                 owner.BeginInvoke(new MethodInvoker(HideProgressForm));
                 return;
             }
-            updateTimer.Stop();
-            Hide();
+            closeWhenSent = true;
         }
         #endregion
 
@@ -93,6 +97,11 @@ namespace TallyConsoleApplication
         private void updateTimer_Tick(object sender, EventArgs e)
         {
             UpdateProgress();
+            if (closeWhenSent && ConnectedSenders().All(s => s.sendQueue.Count == 0))
+            {
+                updateTimer.Stop();
+                Hide();
+            }
         }
 
         private void cancelButton_Click(object sender, EventArgs e)
@@ -101,11 +110,13 @@ namespace TallyConsoleApplication
             {
                 s.Cancel();
             }
+            closeWhenSent = true;
             UpdateProgress();
         }
 
         /// <summary>
-        /// Closing the window only hides it, so the scheduler can show it again.
+        /// Closing the window only hides it, as the scheduler's close does, so the scheduler can
+        /// show it again.
         /// </summary>
         private void frmTSIProgress_FormClosing(object sender, FormClosingEventArgs e)
         {

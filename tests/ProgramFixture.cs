@@ -73,6 +73,23 @@ namespace TallyConsoleApplication.Tests
         }
 
         /// <summary>
+        /// Writes a value of the program's registry settings (null removes it) and reads the
+        /// settings again as the main window does when it starts.
+        /// </summary>
+        public static void Setting(string name, object value)
+        {
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(Config.SUBKEY))
+            {
+                if (value == null)
+                    key.DeleteValue(name, false);
+                else
+                    key.SetValue(name, value);
+            }
+            Config.LoadAppRegistrySettings();
+            Config.LoadConfigRegistrySettings();
+        }
+
+        /// <summary>
         /// Clicks a menu item of the main window, given its path of menu texts ("&" ignored).
         /// </summary>
         public void ClickMenu(params string[] path)

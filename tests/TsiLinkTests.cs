@@ -371,6 +371,45 @@ namespace TallyConsoleApplication.Tests
         }
 
         [Fact]
+        public void ProgressWindowShowsTheUploadRisingAndClosesAfterTheEndMarkerHasGoneOut()
+        {
+            TSISystem tsi = ConnectUnit("LINK PROGRESS");
+            for (int d = 1; d <= 3; d++)
+            {
+                Display(tsi, "LINK PROG UMD " + d);
+            }
+            form.UpdateConnectionMenu();
+            frmTSIProgress window = frmTallySystem.progressForm;
+            ProgressBar bar = ProgramFixture.FindControls<ProgressBar>(window).First();
+            Label label = ProgramFixture.FindControls<Label>(window).First();
+            List<string> seen = new List<string>();
+            int skip = Frames("TSINet").Count;
+            bool endFirst = false;
+            EventHandler closed = (s, e) => { if (!window.Visible) endFirst = Got("TSINet", "ZCFG:END<03>", skip); };
+            window.VisibleChanged += closed;
+            // the program's own pacing setting: one message every 100 ms
+            ProgramFixture.Setting("_MessageSendDelay", 100);
+            try
+            {
+                program.ClickMenu("File", "Update TSI Configuration");
+                Assert.True(ProgramFixture.WaitFor(() =>
+                {
+                    if (window.Visible)
+                        seen.Add(bar.Value + " " + label.Text.Trim());
+                    return seen.Count > 0 && !window.Visible;
+                }, 30000), "progress window not shown and closed");
+            }
+            finally
+            {
+                window.VisibleChanged -= closed;
+                ProgramFixture.Setting("_MessageSendDelay", null);
+            }
+            Assert.True(endFirst, "closed before the end marker reached the unit");
+            // the bar and the unit's line, part way through its displays
+            Assert.Contains(seen, t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^([1-9][0-9]?) LINK PROGRESS: DISPLAY_UNIT \1%$"));
+        }
+
+        [Fact]
         public void SelectedUploadSendsOnlyTheChosenGroupsWithoutMarkers()
         {
             TSISystem tsi = ConnectUnit("LINK SELECT");
@@ -380,8 +419,7 @@ namespace TallyConsoleApplication.Tests
             program.SetCell(dest, "AvailableDeviceName", "RTR Level 2");
             program.SetCell(dest, "AvailableDeviceIO", "OUT 7");
             // Destinations without a control style are sent too, unless their group is left out.
-            bool uploadDestinations = Config.uploadDestinationDef;
-            Config.uploadDestinationDef = true;
+            ProgramFixture.Setting("UploadDestinationDef", 1);
             int skip = Frames("TSINet").Count;
 
             Func<bool> answered = program.Answer("Update Selected TSI Configuration", dialog =>
@@ -399,7 +437,7 @@ namespace TallyConsoleApplication.Tests
             }
             finally
             {
-                Config.uploadDestinationDef = uploadDestinations;
+                ProgramFixture.Setting("UploadDestinationDef", null);
             }
             List<string> frames = Frames("TSINet", skip);
             Assert.Contains("SD0151<00>80010LINK SEL UMD<00><03>", frames);

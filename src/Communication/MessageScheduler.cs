@@ -1873,12 +1873,21 @@ namespace TallyConsoleApplication.Communication
                             // The number of parameters tells the two ScheduleSetTSIDate overloads
                             // apart: 4 means mode, year, month and day; 1 means mode only. An
                             // impossible date such as month 13 makes the DateTime constructor
-                            // throw. That exception reaches the outer catch and ends the scheduler
-                            // thread.
+                            // throw. That exception is logged, the request is dropped and the
+                            // scheduler thread carries on.
                             case MessageCommand.SET_TSI_DATE:
                                 if (request.msgParameters.Length == 4)
                                 {
-                                    DateTime Date = new DateTime((Int32)request.msgParameters[1], (Int32)request.msgParameters[2], (Int32)request.msgParameters[3]);
+                                    DateTime Date;
+                                    try
+                                    {
+                                        Date = new DateTime((Int32)request.msgParameters[1], (Int32)request.msgParameters[2], (Int32)request.msgParameters[3]);
+                                    }
+                                    catch (ArgumentOutOfRangeException ex)
+                                    {
+                                        Trace.WriteException(ex, false);
+                                        break;
+                                    }
                                     initObj.messageSender.SendMessage(initObj.messageScheduler.TSINetConnection, request.cmd, p.SetTSIDate((Int32)request.msgParameters[0], Date), request.msgProgress, request.waitForResponse);
                                 }
                                 else if (request.msgParameters.Length == 1)

@@ -143,12 +143,13 @@ namespace TallyConsoleApplication.Communication
         }
 
         /// <summary>
-        /// Blocks until the receive thread sees recvQuitFlag and exits its loop.
+        /// Blocks until the receive thread sees recvQuitFlag and exits its loop, unless called on
+        /// that thread.
         /// </summary>
         public void Stop()
         {
             recvQuitFlag = true;
-            if (t_DataReceive.IsAlive) t_DataReceive.Join();
+            if (t_DataReceive.IsAlive && Thread.CurrentThread != t_DataReceive) t_DataReceive.Join();
 
             ConnectivityTimer.Stop();
             KeepAliveTimer.Stop();
@@ -176,8 +177,8 @@ namespace TallyConsoleApplication.Communication
                 // byte, e.g. "\1B" becomes the single byte 0x1B.
                 if (buffer[bufferPos] == 0x5c)
                 {
-                    // Assumes both hex digits sit in this same read; a backslash in the last two
-                    // bytes of the buffer throws, and the caller's catch drops the whole read.
+                    // Both hex digits sit in this same read, since the caller completes any escape
+                    // split across reads.
                     hexPair = ((char)buffer[bufferPos + 1]).ToString() + ((char)buffer[bufferPos + 2]).ToString();
 
                     try
@@ -201,6 +202,16 @@ namespace TallyConsoleApplication.Communication
             }
 
             return decodedAsciiBytes;
+        }
+
+        /// <summary>
+        /// Returns how many bytes the last escape in the valid data still lacks, 0 if none.
+        /// </summary>
+        private static int EscapeBytesMissing(byte[] buffer, int bytesRead)
+        {
+            int pos = 0;
+            while (pos < bytesRead) pos += (buffer[pos] == 0x5c) ? 3 : 1;
+            return pos - bytesRead;
         }
 
         /// <summary>
@@ -238,7 +249,16 @@ namespace TallyConsoleApplication.Communication
                             // finalBuffer before any splitting.
                             while (tsiStream.DataAvailable)
                             {
-                                int bytesRead = tsiStream.Read(cte._connection.recvBuffer, 0, cte._connection.recvBuffer.Length);
+                                int bytesRead = tsiStream.Read(cte._connection.recvBuffer, 0, cte._connection.recvBuffer.Length - 2);
+                                // Reads the rest of an escape split across reads, so it is decoded whole.
+                                int missing = EscapeBytesMissing(cte._connection.recvBuffer, bytesRead);
+                                while (missing > 0)
+                                {
+                                    int more = tsiStream.Read(cte._connection.recvBuffer, bytesRead, missing);
+                                    if (more <= 0) break;
+                                    bytesRead += more;
+                                    missing -= more;
+                                }
 
                                 // This creates a full buffer with any partial data
                                 byte[] locFB = new byte[cte._connection.finalBuffer.Length];
@@ -508,7 +528,7 @@ namespace TallyConsoleApplication.Communication
                 {
                     // Any previous client is closed before a new one is made, so only one socket
                     // is live at a time.
-                    _pNetwork.Client.Close();
+                    if (_pNetwork.Client != null) _pNetwork.Client.Close();
                     _pNetwork.Close();
                 }
 
@@ -524,6 +544,11 @@ namespace TallyConsoleApplication.Communication
                     _pNetwork.Client.Close();
                     ConnectFailedHandler(new EventArgs());
                     throw new Exception("Unable to connect to " + IP + ":" + port + " within the given timeout");
+                }
+                if (!_pNetwork.Connected)
+                {
+                    ConnectFailedHandler(new EventArgs());
+                    throw new Exception("Unable to connect to " + IP + ":" + port);
                 }
                 // Reads and writes on the stream give up after 10 s instead of blocking forever.
                 _pStream = _pNetwork.GetStream();     // Open Stream to send and receive data
@@ -556,7 +581,7 @@ namespace TallyConsoleApplication.Communication
             {
                 if (_pNetwork != null)
                 {
-                    _pNetwork.Client.Close();
+                    if (_pNetwork.Client != null) _pNetwork.Client.Close();
                     _pNetwork.Close();
                 }
 

@@ -981,7 +981,7 @@ namespace TallyConsoleApplication
                 Load<bool>(key, TCP_NO_DELAY, ref TcpNoDelay, false, Convert.ToBoolean);
                 // Redis ports are loaded separately from the direct ones. TSIConnectionPort and
                 // TSCConnectionPort choose between them.
-                Load<int>(key, REDIS_TSCNET_PORT, ref RedisTscnetConnectPort, DEFAULT_TSCNET_PORT , Convert.ToInt32 );
+                Load<int>(key, REDIS_TSCNET_PORT, ref RedisTscnetConnectPort, DEFAULT_REDIS_TSCNET_PORT , Convert.ToInt32 );
                 Load<int>(key, REDIS_CONNECT_PORT, ref RedisTsiConnectPort, DEFAULT_REDIS_PORT, Convert.ToInt32 );
                 Load<int>(key, TSCNET_CONNECT_PORT, ref TSCNetConnectPort, DEFAULT_TSCNET_PORT , Convert.ToInt32 );
                 Load<int>(key, TSI_CONNECT_PORT, ref TSIConnectPort, DEFAULT_TSI_PORT , Convert.ToInt32 );               

@@ -1,6 +1,6 @@
 // Stands in for a TSI unit, the network device the console program configures and reads
-// (no such device can be had here). It listens on 127.0.0.1 only: TSINet on 10014 (and on 10024
-// with --redis) and TSCNet on 10015, logs every ETX-framed message it receives, keeps a clock
+// (no such device can be had here). It listens on 127.0.0.1 only: TSINet on 10014 and TSCNet on 10015
+// (and on 10024 and 10025 with --redis), logs every ETX-framed message it receives, keeps a clock
 // (YR/TR frames about once a second on TSINet, answers to QY/QT, adopts YS/TS), closes a link
 // on ZZREG0.../ZCONSOL0 and, with --status, sends SR/GR live-status frames once a console
 // registers on TSCNet; each line typed on its standard input is sent as a frame on every open
@@ -70,6 +70,7 @@ namespace TsiUnit
                 if (redis)
                 {
                     listeners.Add(Listen(10024, "TSINet"));
+                    listeners.Add(Listen(10025, "TSCNet"));
                 }
                 listeners.Add(Listen(tscPort, "TSCNet"));
                 if (backupFolder != null)

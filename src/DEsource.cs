@@ -125,10 +125,10 @@ namespace TallyConsoleApplication
                     // NONE and SECONDARY both fall back to the I/O name.
                     return IOName;
                 }
-                else if (style == ResourceItemStyle.STYLE_B)
+                else if (style == ResourceItemStyle.STYLE_B && ResourceItem.GetItemStyle(ri.StyleB) != ResourceItemStyle.STYLE_A)
                 {
-                    // If StyleA points at STYLE_B and StyleB points back at STYLE_A, the two
-                    // getters recurse until the stack overflows.
+                    // If StyleA points at STYLE_B and StyleB points back at STYLE_A, neither
+                    // names any text, so this branch is skipped and null is returned.
                     return StyleB;
                 }
                 return null;

@@ -48,6 +48,20 @@ namespace TallyConsoleApplication.Tests
         }
 
         [Fact]
+        public void SourceStylesThatNameEachOtherRenderEmpty()
+        {
+            AddCrosspointStyle("XP STYLES", "<src,S>", "<src.stylea,S>|<src.styleb,S>");
+            Source src = AddRow<Source>(TableType.SOURCES, "CAM W1");
+            program.SetCell(src, "StyleA", "Style B");
+            program.SetCell(src, "StyleB", "Style A");
+            Destination dest = AddRow<Destination>(TableType.DESTINATIONS, "MON W1");
+            program.SetCell(dest, "ControlStyleName", "XP STYLES");
+
+            Assert.Equal(DragDropEffects.Copy, DropOnRow(dest, TreeNodeOf(NodeName.SOURCE_NODE, "CAM W1")));
+            Assert.Equal("|", DescriptionCell(dest));
+        }
+
+        [Fact]
         public void DroppedSignalFillsASourceParameterWithItsName()
         {
             AddCrosspointStyle("XP SIGNAL", "<sig,S>", "<sig,S>");

@@ -212,8 +212,9 @@ namespace TallyConsoleApplication
                     }
                     else if (style == ResourceItemStyle.STYLE_B)
                     {
-                        // STYLE_A and STYLE_B pointing at each other recurse without end.
-                        return StyleB;
+                        // STYLE_A and STYLE_B pointing at each other give null.
+                        if (ResourceItem.GetItemStyle(ri.StyleB) != ResourceItemStyle.STYLE_A)
+                            return StyleB;
                     }
                 }
                 return null;

@@ -277,6 +277,11 @@ namespace TallyConsoleApplication
 
             Utils.WriteDebugOutput15("TSI List length "+TSISettingsList.List.Count.ToString(), (int)frmTallySystem.RedisListenerThreadDebugLevel.State);
 
+            if (TaskList == null)
+            {
+                TaskList = new List<threadParameter>();
+            }
+
             Utils.WriteDebugOutput15("Redis task list length " + TaskList.Count.ToString(), (int)frmTallySystem.RedisListenerThreadDebugLevel.State);
 
             foreach (TSIOpenSettings tsiSettings in TSISettingsList.List)

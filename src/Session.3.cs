@@ -263,13 +263,10 @@ namespace TallyConsoleApplication
 									reader.ReadEndElement();
 									break;
                                 // Children of an entry whose map name did not resolve are skipped
-                                // whole; when the map exists, unknown elements are left for the
-                                // next pass without moving the reader.
+                                // whole; when the map exists, unknown elements are skipped whole
+                                // as well.
                                 default:
-                                    if (newTallyMap == null)
-                                    {
-                                        reader.Skip();
-                                    }
+                                    reader.Skip();
                                     break;
                             }
                         }
@@ -507,6 +504,10 @@ namespace TallyConsoleApplication
                                         throw ex;
                                     }
 								}
+								else
+								{
+									reader.Skip();
+								}
 							}
 							else if (reader.NodeType == XmlNodeType.EndElement)
 							{
@@ -632,8 +633,8 @@ namespace TallyConsoleApplication
 
             public void readElement()
             {
-                m_reader.ReadStartElement();
                 String elementName = m_reader.Name;
+                m_reader.ReadStartElement();
                 readElementValue(elementName);
                 m_reader.ReadEndElement();
             }
@@ -694,8 +695,8 @@ namespace TallyConsoleApplication
 
             public void readElement()
             {
-                m_reader.ReadStartElement();
                 String elementName = m_reader.Name;
+                m_reader.ReadStartElement();
                 readElementValue(elementName);
                 m_reader.ReadEndElement();
             }
@@ -787,8 +788,8 @@ namespace TallyConsoleApplication
 
             public void readElement()
             {
-                m_reader.ReadStartElement();
                 String elementName = m_reader.Name;
+                m_reader.ReadStartElement();
                 readElementValue(elementName);
                 m_reader.ReadEndElement();
             }

@@ -340,6 +340,27 @@ namespace TallyConsoleApplication.Tests
         }
 
         [Fact]
+        public void TallyMapLayoutWithElementsItDoesNotKnowIsOpened()
+        {
+            NewSession();
+            Row<TallyMap>(TableType.TALLY_MAPS, "N MAP 1");
+            Tables.GetTallyMap("N MAP 1").GetTallyMapControl().GetInputLabelingTable()
+                .Add(new TallyMapControl.InputAxisLabeling("N MAP IN", TallyMapControl.InputLabelingType.EXPRESSION));
+            string file = FilePath("unknown.tc2");
+            Assert.True(form.SaveSessionToFile(file));
+            // unknown elements in the section and in the entry, before the labeling
+            File.WriteAllText(file, File.ReadAllText(file)
+                .Replace("<tally_map_layouts>", "<tally_map_layouts><zoom>2</zoom>")
+                .Replace("<tally_map_entry><name>N MAP 1</name>", "<tally_map_entry><name>N MAP 1</name><note><text>A</text></note>"));
+
+            NewSession();
+            FileMenu("Open", "Open Session", file);
+
+            Assert.Equal(TallyMapControl.InputLabelingType.EXPRESSION,
+                Tables.GetTallyMap("N MAP 1").GetTallyMapControl().GetInputLabelingTable().Single()._labelType);
+        }
+
+        [Fact]
         public void PropertiesMetadataAndOptionsTravelWithTheFile()
         {
             NewSession();

@@ -414,12 +414,12 @@ namespace TallyConsoleApplication
                         MessageBoxIcon.Error);
                 }
             }
-            else if (definitionReadResult == LoadDefinitionResult.PARSE_ERROR)
+            if (definitionReadResult == LoadDefinitionResult.PARSE_ERROR)
             {
                 MessageBox.Show("Parse error with definition file: Functions.def.  File may be corrupted.",
                     "Load Definitions", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
-            else
+            else if (definitionReadResult != LoadDefinitionResult.FILE_MISSING)
             {
                 //Load the legal functions/arguments into the function helper control.
                 funcAssist.SetFuncList(expressionDefinition.GetFunctionDefinitionList());

@@ -18,7 +18,7 @@ namespace TallyConsoleApplication
         #region Constants
 
         // Page indices of resourceTableTab, in the order InitializeComponent adds the pages. The
-        // monitor wall page is 16, the index frmTallySystem.4.cs uses directly.
+        // monitor wall page is 16, the index frmTallySystem.TreeEvents.cs uses directly.
         private const int EMPTY_TAB = 0;
         private const int TSI_SYSTEMS_TAB = 1;
         private const int PORTS_TAB = 2;

@@ -143,7 +143,7 @@ namespace TallyConsoleApplication
                     string dirPath = Path.GetTempPath();
                     Guid id = Guid.NewGuid();
                     // A fresh GUID name keeps temp files of concurrent or repeated runs apart.
-                    // These files are not deleted by this class.
+                    // They are deleted when the run ends or is rejected.
                     string compressionPath = dirPath + id.ToString() + ".gz";
 
                     // Compress session files and store in temp directory.
@@ -162,7 +162,11 @@ namespace TallyConsoleApplication
                             // flushed on dispose. MaxBackupSize is in KiB. Returning here leaves
                             // _running true and starts no task.
                             if(Config.UseMaxBackupSize &&  compressedFileStream.Length > (long)Config.MaxBackupSize * 1024)
+                            {
+                                compressedFileStream.Dispose();
+                                DeleteCompressedFiles(compressFileDict);
                                 return BackupState.ERROR_EXCEED_MAX_BCKUP_SIZE;
+                            }
                         }
                     }
                     catch (Exception ex)
@@ -401,6 +405,19 @@ namespace TallyConsoleApplication
                 // device is reached, which the event args show as "<unknown>".
                 OnFailedBackup(new FailedBackupEventArgs(currentTsi, ex, backupState));
             }
+            finally
+            {
+                DeleteCompressedFiles(compressFileDict);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the compressed temp copies of a run.
+        /// </summary>
+        private static void DeleteCompressedFiles(OrderedDictionary compressFileDict)
+        {
+            foreach (DictionaryEntry de in compressFileDict)
+                File.Delete((string)de.Value);
         }
 
         private void FTPUploadCompressedFile(TSISystem tsi, FileInfo compressedSessionFile, string backupFolderPath, string fName, ref int filePart, ref List<FTPFileProperty> backupFileList)

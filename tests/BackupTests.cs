@@ -112,9 +112,11 @@ namespace TallyConsoleApplication.Tests
             Unit("127.0.0.1");
             string session = SaveSession("restore.tc2");
             List<string> progress = WatchBackupProgress();
+            string[] copies = TempCopies();
             program.ClickMenu("Tools", "Backup Session to TSI");
             Assert.True(ProgramFixture.WaitFor(() => progress.Contains("Config backup finished"), 20000), string.Join("; ", progress));
             Assert.Contains("restore.txt", List());
+            Assert.True(ProgramFixture.WaitFor(() => !TempCopies().Except(copies).Any(), 5000), "compressed copy left in the temp folder");
 
             string restored = Path.Combine(Config.BackupFilesFolder, "restore.tc2");
             File.Delete(restored);
@@ -190,6 +192,7 @@ namespace TallyConsoleApplication.Tests
             Unit("127.0.0.1");
             SaveSession("toolarge.tc2");
             List<string> progress = WatchBackupProgress();
+            string[] copies = TempCopies();
             int max = Config.MaxBackupSize;
             Config.MaxBackupSize = 0;
             try
@@ -202,6 +205,7 @@ namespace TallyConsoleApplication.Tests
             }
             Assert.Contains(progress, p => p.StartsWith("Config backup failed for "));
             Assert.DoesNotContain("toolarge.txt", List());
+            Assert.Empty(TempCopies().Except(copies));
         }
 
         [Fact]
@@ -298,6 +302,15 @@ namespace TallyConsoleApplication.Tests
         #endregion
 
         #region Helpers
+        /// <summary>
+        /// The compressed copies that backups leave in the temp folder (GUID-named .gz files).
+        /// </summary>
+        private static string[] TempCopies()
+        {
+            Guid id;
+            return Directory.GetFiles(Path.GetTempPath(), "*.gz").Where(f => Guid.TryParse(Path.GetFileNameWithoutExtension(f), out id)).ToArray();
+        }
+
         /// <summary>
         /// File / Open Backup On TSI of the one backup there; the text of the Restore message
         /// box that follows, which is closed.

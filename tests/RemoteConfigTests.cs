@@ -140,6 +140,8 @@ namespace TallyConsoleApplication.Tests
         public void CopyAsCopiesTheConfiguration()
         {
             PutOnUnit(prefix + "c.tc2", "copied");
+            // the copy passes through the local temp folder, where an earlier, longer copy lies
+            File.WriteAllText(Config.LocalTempFolder + prefix + "c.tc2", "left by an earlier copy");
             RunManager(program, dlg =>
             {
                 SelectUnit(dlg, UnitName);

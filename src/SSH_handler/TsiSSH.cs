@@ -425,13 +425,13 @@ namespace TallyConsoleApplication.SSH_handler
                 {
                     client.ChangeDirectory(remotePath);
 
-                    // OpenWrite does not truncate, so a stale longer local file with this name
-                    // would leave trailing bytes in the copy.
-                    using (var fileStream = File.OpenWrite(localPath + remoteFile1))
+                    // Create empties a local file left by an earlier copy, so only the source's
+                    // bytes are sent.
+                    using (var fileStream = File.Create(localPath + remoteFile1))
                     {
                         // This size query opens its own extra connection, because no client is
                         // passed. A size of 0 skips the download, and the upload below then sends
-                        // whatever the local file holds.
+                        // an empty file.
                         long sz = this.GetFileSize(ip, remotePath, remoteFile1, ts);
                         if (sz > 0)
                         {

@@ -105,9 +105,12 @@ namespace TallyConsoleApplication
 			_parameterList.Clear();
 			_priorityMap.Clear();
 
-			if (expression != null)
+			// A failed parse keeps none of what it built, so the expression renders as empty.
+			if (expression != null && !Parse(expression))
 			{
-				Parse(expression);
+				_xmlExpression.Length = 0;
+				_parameterList.Clear();
+				_priorityMap.Clear();
 			}
 		}
 
@@ -404,8 +407,8 @@ namespace TallyConsoleApplication
 					XMLAddText(_internalXMLDescription, plainText);
 					plainText = "";
 				}
-				// If parsing returns false or throws partway, _xmlExpression may be left holding
-				// unfinished XML; GetDescription then only logs the read failure.
+				// If parsing returns false or throws partway, SetExpression empties the unfinished
+				// XML and the parameters read so far.
 				_internalXMLDescription.WriteEndElement();
 
 				_internalXMLDescription.Close();

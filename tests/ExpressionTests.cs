@@ -152,6 +152,11 @@ namespace TallyConsoleApplication.Tests
                 Assert.False(de.IsComplete());
 
                 Assert.Equal("[undefined option: NONE][missing option name for %OP]", new DescriptiveExpression("<%OP.NONE><%OP>").GetDescription());
+
+                // a placeholder left open spoils the whole description, not only its end
+                AddCrosspointStyle("XP OPEN", "<d,D>", "<d,D> on <x");
+                program.SetCell(dest, "ControlStyleName", "XP OPEN");
+                Assert.Equal("", DescriptionCell(dest));
             }
             finally
             {
